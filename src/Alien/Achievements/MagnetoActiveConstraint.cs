@@ -1,0 +1,31 @@
+using System;
+using System.Collections;
+
+namespace Alien.Achievements
+{
+	/// <summary>
+	/// Passes only when the event carries "magneto" set to true.
+	/// </summary>
+	public class MagnetoActiveConstraint : IAchievementConstraint
+	{
+		public MagnetoActiveConstraint (Hashtable data)
+		{
+		}
+		
+		public Boolean Check (Hashtable data)
+		{
+			if (data != null) {
+				if (data.ContainsKey ("magneto")) {
+					Boolean magneto = (Boolean)data.GetElement<Boolean> ("magneto");
+					return magneto;
+				}
+			}
+			return false;
+		}
+		
+		public void Reset()
+		{
+			
+		}
+	}
+}

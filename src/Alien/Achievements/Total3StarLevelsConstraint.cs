@@ -1,0 +1,34 @@
+using System;
+using System.Collections;
+
+namespace Alien.Achievements
+{
+	/// <summary>
+	/// Passes when the event's "3stars" count is at least the configured number of levels.
+	/// </summary>
+	public class Total3StarLevelsConstraint : IAchievementConstraint
+	{
+		private Int32 levels;
+		
+		public Total3StarLevelsConstraint (Hashtable data)
+		{
+			this.levels = (Int32)data.GetElement<Int32> ("value");
+		}
+
+		public Boolean Check (Hashtable data)
+		{
+			if (data != null) {
+				if (data.ContainsKey ("3stars")) {
+					Single totalBonus = (Single)data.GetElement<Single> ("3stars");
+					return totalBonus >= this.levels;
+				}
+			}
+			return false;
+		}
+		
+		public void Reset()
+		{
+			
+		}
+	}
+}

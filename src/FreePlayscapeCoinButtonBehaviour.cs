@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FreePlayscapeCoinButtonBehaviour : MonoBehaviour
+{
+	
+	void OnClick()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class HideBanner : MonoBehaviour {
+	void Update () {
+		BHAds.Singleton.HideBannerAds ();
+	}
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class LoginButtonBehaviour : MonoBehaviour 
+{
+
+	void OnClick () 
+    {
+	}
+}

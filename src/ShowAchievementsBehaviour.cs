@@ -1,0 +1,11 @@
+using DaldeVel.Constants;
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own; its Update is empty.
+/// </summary>
+public class ShowAchievementsBehaviour : MonoBehaviour
+{
+	void Update () {
+	}
+}

@@ -1,0 +1,29 @@
+using DaldeVel.Manager;
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Test button that asks for publish permission and then feeds a fixed achievement.
+/// </summary>
+public class TestAchievementButtonBehaviour : MonoBehaviour
+{
+	void OnClick ()
+	{
+		DaldeVelSagaSocialFacade.GrantPublishPermission(
+			()=>{
+				// Both outcomes are queued on the saga manager's Callbacks instead of running
+				// inside the permission callback.
+				DaldeVelSagaManager.Singleton.Callbacks.Add((Action) delegate
+				{	
+					DaldeVelSagaSocialFacade.FeedAchievement("attract_300_coin");
+				});
+			}, 
+			(String message)=>{
+				DaldeVelSagaManager.Singleton.Callbacks.Add((Action) delegate
+				{
+					Debug.Log("Facebook Grant Permissions Error: "+message);
+				});
+			}
+		);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UpgradeAccountButtonBehaviour : MonoBehaviour 
+{
+
+	void OnClick () 
+    {
+	}
+}

@@ -1,4 +1,3 @@
-using DaldeVel.Constants;
 using UnityEngine;
 using DaldeVel.Manager;
 

@@ -1,10 +1,8 @@
 using System.Collections;
-using GALBENO;
 using DaldeVel;
 using DaldeVel.Manager;
 using UnityEngine;
 using DaldeVel.Manager.Data;
-using DaldeVel.SocialNetwork;
 
 public class FacebookBeatFriendPanelBehaviour : IWinPanel
 {

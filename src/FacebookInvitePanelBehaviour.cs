@@ -4,7 +4,6 @@ using DaldeVel.Manager;
 using UnityEngine;
 using System.Collections.Generic;
 using DaldeVel.Manager.Data;
-using DaldeVel.SocialNetwork;
 
 public class FacebookInvitePanelBehaviour : IWinPanel
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GALBENO;
 using DaldeVel;
 using DaldeVel.Manager;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using GALBENO;
 using System.Collections.Generic;
 using DaldeVel;
 using DaldeVel.Manager;
@@ -65,7 +64,7 @@ public class StoreDesktopItemBehavior : MonoBehaviour
                         var analyticsParams = new Dictionary<string, string>();
                         analyticsParams.Add("errorLog", message);
 
-                        CandyAnalytics.Singleton.LogEvent("ShopFail", analyticsValues: analyticsParams);
+                        CandyAnalytics.Singleton.LogEvent("ShopFail", parameters: analyticsParams);
                     });
                 }
                 else if (!DaldeVelPopupManager.Singleton.HasPopupActived)
@@ -84,7 +83,7 @@ public class StoreDesktopItemBehavior : MonoBehaviour
                                     analyticsParams.Add("errorLog", "nocoins");
                                     analyticsParams.Add("goToIAPsection", "false");
 
-                                    CandyAnalytics.Singleton.LogEvent("ShopFail", analyticsValues: analyticsParams);
+                                    CandyAnalytics.Singleton.LogEvent("ShopFail", parameters: analyticsParams);
 
                                     // Closes the alert by destroying the parent of the button
                                     // object the callback receives.
@@ -105,7 +104,7 @@ public class StoreDesktopItemBehavior : MonoBehaviour
                                     analyticsParams.Add("errorLog", "nobucks");
                                     analyticsParams.Add("goToIAPsection", "false");
 
-                                    CandyAnalytics.Singleton.LogEvent("ShopFail", analyticsValues: analyticsParams);
+                                    CandyAnalytics.Singleton.LogEvent("ShopFail", parameters: analyticsParams);
                                 },
                                 "popup.store.nobucks.yes".Localize(),
                                 (go) =>
@@ -114,7 +113,7 @@ public class StoreDesktopItemBehavior : MonoBehaviour
                                     analyticsParams.Add("errorLog", "nobucks");
                                     analyticsParams.Add("goToIAPsection", "true");
 
-                                    CandyAnalytics.Singleton.LogEvent("ShopFail", analyticsValues: analyticsParams);
+                                    CandyAnalytics.Singleton.LogEvent("ShopFail", parameters: analyticsParams);
 
                                     // Remembers the current scene and disables its UI camera so
                                     // that the additive Store scene takes input and can return

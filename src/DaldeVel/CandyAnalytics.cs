@@ -3,6 +3,7 @@ using DaldeVel.Manager.Data;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DaldeVel.JSONParser;
 
 namespace DaldeVel
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DaldeVel.Manager;
-using DaldeVel.Constants;
-using AlienClient.SakuraSocial.Models;
 using UnityEngine;
 
 namespace Alien.Achievements

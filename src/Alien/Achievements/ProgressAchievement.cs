@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DaldeVel.Manager;
-using AlienClient.SakuraSocial.Models;
 
 namespace Alien.Achievements
 {

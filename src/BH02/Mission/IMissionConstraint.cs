@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using BH02.Charms;
 using DaldeVel;
 using DaldeVel.Manager;
 using DaldeVel.Manager.Data;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using DaldeVel;
 using DaldeVel.Manager;
 using DaldeVel.Manager.Data;
+using DaldeVel.JSONParser;
 
 namespace BH02.Mission
 {

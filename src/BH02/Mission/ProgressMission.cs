@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BH02.Charms;
 using DaldeVel;
 using DaldeVel.Manager;
 

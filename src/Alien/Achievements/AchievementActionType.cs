@@ -1,0 +1,8 @@
+namespace Alien.Achievements
+{
+	public enum AchievementActionType
+	{
+		FinishLevel,
+		CollectCoins
+	}
+}

@@ -1,0 +1,10 @@
+namespace Alien.Achievements
+{
+	public enum AchievementConstraintType
+	{
+		Stars,
+		BeatWorld,
+		Levels3Stars,
+		Magneto
+	}
+}

@@ -1,0 +1,10 @@
+namespace BH02.Mission
+{
+	public enum MissionActionType
+	{
+		Jump,
+		UsePowerup,
+		Upgrade,
+		FinishLevel
+	}
+}

@@ -1,0 +1,5 @@
+namespace DaldeVel.Manager {
+    public enum DaldeVelUserType {
+        Guest
+    }
+}

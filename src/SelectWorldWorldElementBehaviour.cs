@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SelectWorldWorldElementBehaviour : MonoBehaviour
+{
+    public int Index;
+    public GameObject playButton;
+}

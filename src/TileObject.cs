@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TileObject : MonoBehaviour
+{
+    public int tileColor;
+}

@@ -1,0 +1,114 @@
+// Stands in for the Unity engine: assets (TextAsset, Texture, AudioClip, Mesh), WWW and the built-in components.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        // The size comes from the PNG header; nothing is decoded.
+        internal Texture2D(byte[] png) : this(BigEndian(png, 16), BigEndian(png, 20)) { }
+
+        static int BigEndian(byte[] b, int i) { return b.Length < i + 4 ? 0 : b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 2f;
+    }
+
+    public class Mesh : Object
+    {
+        public bool isReadable = true;
+    }
+
+    // Every address but file:// fails: there is no network here. The answer is there at once.
+    public class WWW
+    {
+        readonly byte[] bytes;
+        public string error { get; }
+        public bool isDone { get { return true; } }
+        public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+
+        public WWW(string url)
+        {
+            if (!url.StartsWith("file://")) error = "Could not resolve host: no network here";
+            else if (!File.Exists(url.Substring(7))) error = "Couldn't open file " + url.Substring(7);
+            else bytes = File.ReadAllBytes(url.Substring(7));
+        }
+
+        public Texture2D texture
+        {
+            get { return bytes != null && bytes.Length > 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G' ? new Texture2D(bytes) : null; }
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop, mute;
+        public float volume = 1;
+        float startTime = float.NaN;
+
+        public void Play() { startTime = Time.time; }
+        public void Stop() { startTime = float.NaN; }
+
+        // Plays while its clip lasts, counted in engine time; a looping clip plays until stopped.
+        public bool isPlaying { get { return clip != null && !float.IsNaN(startTime) && (loop || Time.time < startTime + clip.length); } }
+    }
+
+    public class Camera : Behaviour
+    {
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public float orthographicSize = 5;
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject g in EngineLoop.objects.ToArray())
+                    if (g && g.activeInHierarchy && g.GetComponent<Camera>() is Camera c && c.enabled) return c;
+                return null;
+            }
+        }
+
+        public static Camera mainCamera { get { return main; } }
+
+        // An orthographic view centred on the camera, orthographicSize half the screen height.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 d = position - transform.position;
+            float k = Screen.height / (2 * orthographicSize);
+            return new Vector3(Screen.width / 2f + d.x * k, Screen.height / 2f + d.y * k, d.z);
+        }
+    }
+
+    public class Animation : Behaviour { }
+    public class Renderer : Component { }
+    public class Collider : Component { }
+    public class Rigidbody : Component { }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh, sharedMesh;
+    }
+}

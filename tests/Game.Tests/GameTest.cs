@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts from a clean game: its own saved-data folder, an empty scene, and the
+    /// game's and the stand-ins' singletons dropped so they are made anew on first use.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        private readonly string dataPath;
+
+        protected GameTest()
+        {
+            dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataPath);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+            EngineLoop.Reset();
+            PlayerPrefs.DeleteAll();
+            foreach (var assembly in new[] { typeof(DaldeVel.CandyAnalytics).Assembly, typeof(BHClient).Assembly })
+            {
+                foreach (var type in assembly.GetTypes())
+                {
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                    {
+                        if (field.FieldType == type && !field.IsInitOnly && !type.ContainsGenericParameters)
+                        {
+                            field.SetValue(null, null);
+                        }
+                    }
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Directory.Delete(dataPath, true);
+        }
+
+        /// <summary>Builds an inactive object with the given scripts, as a scene holds it; the
+        /// caller sets its fields, then activates it.</summary>
+        protected static GameObject Build(string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            foreach (var type in components)
+            {
+                go.AddComponent(type);
+            }
+            return go;
+        }
+    }
+}

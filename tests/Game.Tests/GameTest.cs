@@ -29,32 +29,21 @@ namespace Game.Tests
                 {
                     foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
                     {
-                        if (field.FieldType == type && !field.IsInitOnly && !type.ContainsGenericParameters)
+                        if (field.FieldType == type && !field.IsInitOnly && !type.IsValueType && type.Namespace != "UnityEngine")
                         {
                             field.SetValue(null, null);
                         }
                     }
                 }
             }
+            PopupControlBehaviour.PromotionalCounter = 0;
+            PopupControlBehaviour.PromotionalLoop = 5;
         }
 
         public void Dispose()
         {
             EngineLoop.Reset();
             Directory.Delete(dataPath, true);
-        }
-
-        /// <summary>Builds an inactive object with the given scripts, as a scene holds it; the
-        /// caller sets its fields, then activates it.</summary>
-        protected static GameObject Build(string name, params Type[] components)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            foreach (var type in components)
-            {
-                go.AddComponent(type);
-            }
-            return go;
         }
     }
 }

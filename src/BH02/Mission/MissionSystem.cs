@@ -473,8 +473,8 @@ namespace BH02.Mission
 
 		/// <summary>
 		/// Picks by star weight from a non-empty list. The roll r is in [0, total) and the first
-		/// mission whose running star sum reaches r wins, e.g. stars 1 and 2: rolls 0 and 1 pick
-		/// the first, roll 2 the second. With zero total stars the first is returned.
+		/// mission whose running star sum exceeds r wins, e.g. stars 1 and 2: roll 0 picks the
+		/// first, rolls 1 and 2 the second. With zero total stars the first is returned.
 		/// </summary>
 		private AbstractMission SelectNextMission (List<AbstractMission> missions)
 		{			
@@ -487,7 +487,7 @@ namespace BH02.Mission
 			AbstractMission newMission = missions [0];
 			foreach (AbstractMission mission in missions) {
 				powerLevel -= mission.Stars;
-				if (powerLevel <= 0) {
+				if (powerLevel < 0) {
 					newMission = mission;
 					break;
 				}

@@ -41,6 +41,7 @@ public class CutsceneButtonBehaviour : MonoBehaviour {
 			}
 			else
 			{
+				DaldeVel.Manager.DaldeVelLoadSaveManager.Singleton.SetCurrentLevel(nextSingleLevel);
 				Application.LoadLevel("Game");
 			}
 		}
@@ -57,6 +58,7 @@ public class CutsceneButtonBehaviour : MonoBehaviour {
 		}
 		else
 		{
+			DaldeVel.Manager.DaldeVelLoadSaveManager.Singleton.SetCurrentLevel(nextSingleLevel);
 			Application.LoadLevel("Game");
 		}
 	}

@@ -33,8 +33,10 @@ public class MusicManagerBehaviour : MonoBehaviour {
 		if(playList.Count != 0 && !audio.isPlaying)
 		{
 			var next = playList[0];
+			// PlayMusic drops the queue, so the clips after this one are put back.
+			var rest = playList.GetRange(1, playList.Count - 1);
 			DaldeVelMusicManager.Singleton.PlayMusic (next.Music, next.Loop);
-			playList.Remove(next);
+			playList.AddRange(rest);
 		}
 		// Volume and mute are reapplied every frame, so a changed music setting takes effect at
 		// once.

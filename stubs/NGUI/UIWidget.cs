@@ -8,6 +8,11 @@ public class UIWidget : MonoBehaviour
     public int width = 100;
     public int height = 100;
 
+    // Nothing is laid out late here; UIPopup broadcasts it to settle the layout at once.
+    void LateUpdate()
+    {
+    }
+
     public void MarkAsChanged()
     {
         // Nothing is drawn here, so there is nothing to redraw.

@@ -168,8 +168,8 @@ public class PopupControlBehaviour : MonoBehaviour {
 		if(PromotionalCounter % PromotionalLoop == PromotionalLoop -1)
 		{
 			ShowPromotionalBlackFriday();
-			// The counter wraps with the new loop value, so the next cycle restarts from 0 after
-			// growing.
+			// The next cycle restarts from 0 after growing.
+			PromotionalCounter = -1;
 			PromotionalLoop += (int)(PromotionalLoop * 0.5f);
 		}
 		// É um ciclo infinito

@@ -21,8 +21,17 @@ namespace Game.Tests
             dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
-            EngineLoop.Reset();
             PlayerPrefs.DeleteAll();
+            Restart();
+            PopupControlBehaviour.PromotionalCounter = 0;
+            PopupControlBehaviour.PromotionalLoop = 5;
+        }
+
+        /// <summary>A restart of the engine: the scene emptied and the singletons dropped, the
+        /// saved data kept.</summary>
+        protected static void Restart()
+        {
+            EngineLoop.Reset();
             foreach (var assembly in new[] { typeof(DaldeVel.CandyAnalytics).Assembly, typeof(BHClient).Assembly })
             {
                 foreach (var type in assembly.GetTypes())
@@ -36,8 +45,6 @@ namespace Game.Tests
                     }
                 }
             }
-            PopupControlBehaviour.PromotionalCounter = 0;
-            PopupControlBehaviour.PromotionalLoop = 5;
         }
 
         public void Dispose()

@@ -43,18 +43,18 @@ namespace Game.Tests
             ms.SendEvent(MissionActionType.FinishLevel, H("{'score':700,'Friends':1,'world':1,'duration':31}"));
             Assert.Equal(new[] { "distance/total", "jump/count", "distance/total", "jump/count", "score/friends" }, heard);
             Assert.Equal(new[] { 460f, 2f, 700f }, ms.CurrentMissions.Select(m => m.Current));
+            ms.ResetRun();
+            Assert.Equal(new[] { 460f, 0f, 700f }, ms.CurrentMissions.Select(m => m.Current));
             ms.SendEvent(MissionActionType.Jump, H("{'height':20,'distance':300}"));
             ms.SendEvent(MissionActionType.FinishLevel, H("{'score':1200,'Friends':1,'world':1,'duration':31}"));
             Assert.Equal(new[] { true, false, true }, ms.CurrentMissions.Select(m => m.IsComplete));
-            Assert.Equal(new[] { 500f, 3f, 1000f }, ms.CurrentMissions.Select(m => m.Current));
+            Assert.Equal(new[] { 500f, 1f, 1000f }, ms.CurrentMissions.Select(m => m.Current));
             ms.SaveStatus();
 
             var loaded = new MissionSystem();
             Assert.Equal(new[] { "distance/total", "jump/count", "score/friends" }, loaded.CurrentMissions.Select(m => m.Id));
             Assert.Equal(new[] { true, false, true }, loaded.CurrentMissions.Select(m => m.IsComplete));
-            Assert.Equal(3f, loaded.CurrentMissions[1].Current);
-            loaded.ResetRun();
-            Assert.Equal(0f, loaded.CurrentMissions[1].Current);
+            Assert.Equal(1f, loaded.CurrentMissions[1].Current);
         }
 
         [Theory, InlineData(1), InlineData(2), InlineData(3)]
@@ -63,6 +63,8 @@ namespace Game.Tests
             Save.SetRPGLevel(level);
             var ms = MissionSystem.Singleton;
             int budget = DaldeVelConstantsManager.Singleton.GetElement<int>("rpg", "levels." + level + ".missionSumStars");
+            // The unseen head mission outweighs the rest.
+            Assert.Equal("powerup/bomb", ms.CurrentMissions[0].Id);
             Assert.Equal(ms.CurrentMissions.Select(m => m.Id), new MissionSystem().CurrentMissions.Select(m => m.Id));
             for (int i = 0; i < 12; i++)
             {
@@ -150,7 +152,7 @@ namespace Game.Tests
         [InlineData("{'type':'PotionCombination','value':false}", "{'sameType':false}|{'sameType':true}", "10")]
         [InlineData("{'type':'Upgradable','item':'powerup.timemachine','level':2}", "{'item':'powerup.timemachine','level':1}|{'item':'powerup.timemachine','level':2}|{'item':'powerup.bomb','level':3}", "010")]
         [InlineData("{'type':'OutDistance','value':100}", "{'distance':150}|{'distance':50}|{'distance':100}|{'distance':150}|{'distance':200}|{'distance':50}|R|{'distance':150}", "0001000")]
-        [InlineData("{'type':'LessDistanceWithDuration','distance':100,'duration':1}", "{'distance':50}|+3|{'distance':50}|+1|{'distance':100}|{'distance':150}|{'distance':150}|{'distance':50}|+3|{'distance':150}", "0011000")]
+        [InlineData("{'type':'LessDistanceWithDuration','distance':100,'duration':1}", "{'distance':50}|+3|{'distance':50}|+1|{'distance':100}|{'distance':150}|{'distance':150}|{'distance':50}|+3|{'distance':150}|{'distance':50}|R|+4|{'distance':50}", "001100000")]
         public void MissionConstraintEdges(string constraint, string events, string expected)
         {
             Application.targetFrameRate = 4;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using DaldeVel;
@@ -40,12 +39,6 @@ namespace Game.Tests
             Assert.DoesNotContain(Debug.Logged, m => m.Contains("Exception") || m.Contains("no receiver"));
 
         // A restart: the engine reloads PlayerPrefs from disk and the save manager is made anew.
-        static void Restart()
-        {
-            EngineLoop.Reset();
-            typeof(DaldeVelLoadSaveManager).GetField("singleton", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-
         static void Finish(int w, int l, int stars)
         {
             S.SetCurrentWorld(w);
@@ -177,12 +170,17 @@ namespace Game.Tests
             Assert.False(S.IsWorldUnlocked(1));
             Assert.Equal(new[] { 0, 3 }, S.GetLastUnlockedLevel());
             Finish(0, 1, 2);
-            Assert.True(S.IsWorldUnlocked(1));
+            Assert.True(S.IsLevelUnlocked(1, 0));
             Assert.False(S.IsLevelUnlocked(1, 1));
             Assert.False(S.IsWorldUnlocked(2));
             Assert.Equal(new[] { 1, 0 }, S.GetLastUnlockedLevel());
-            S.UnlockWorld(2);
+            for (int l = 0; l < 4; l++)
+            {
+                S.SetCurrentStarsLevel(1, l, l < 3 ? 3 : 1);
+            }
+            Assert.False(S.IsLevelUnlocked(2, 0));
             Assert.True(S.IsWorldUnlocked(2));
+            S.UnlockWorld(2);
             Assert.False(S.IsLevelUnlocked(2, 1));
             Finish(2, 3, 3);
             Assert.Equal(new[] { 2, 0 }, S.GetLastUnlockedLevel());

@@ -285,6 +285,7 @@ namespace DaldeVel.Manager {
             switch (item.Type) {
                 case("equippable"):
                     DaldeVelLoadSaveManager.Singleton.SetElement(item.PersistEquipped, item.Id, true);
+                    MissionSystem.Singleton.UpdateHeadFactor();
                     break;
             }
         }
@@ -293,6 +294,7 @@ namespace DaldeVel.Manager {
             switch (item.Type) {
                 case("equippable"):
                     DaldeVelLoadSaveManager.Singleton.SetElement(item.PersistEquipped, string.Empty, true);
+                    MissionSystem.Singleton.UpdateHeadFactor();
                     break;
             }
         }

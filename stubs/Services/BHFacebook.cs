@@ -58,6 +58,7 @@ public class BHFacebook {
         if (isSessionValid()) {
             success(sessionUser);
         } else {
+            Debug.Log("BHFacebook user: not logged in");
             fail("Not logged in");
         }
     }

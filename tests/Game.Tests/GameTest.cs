@@ -47,6 +47,22 @@ namespace Game.Tests
             }
         }
 
+        protected static GameObject Node(GameObject root, string path)
+        {
+            Transform t = root.transform;
+            foreach (string n in path.Split('/'))
+            {
+                Transform c = t.Find(n);
+                if (c == null) { c = new GameObject(n).transform; c.parent = t; }
+                t = c;
+            }
+            return t.gameObject;
+        }
+
+        protected static T Add<T>(GameObject root, string path) where T : Component, new() => Node(root, path).AddComponent<T>();
+
+        protected static string Text(Transform t, string path) => t.Find(path).GetComponent<UILabel>().text;
+
         public void Dispose()
         {
             EngineLoop.Reset();

@@ -44,31 +44,31 @@ namespace Game.Tests
         [Fact]
         public void HelperScriptsDoTheirPart()
         {
-            var fade = Add<UISprite>("Fade");
+            var fade = Make<UISprite>("Fade");
             fade.gameObject.AddComponent<FadeSpriteController>().startDelay = .1f;
 
-            var bomb = Add<BombHighlightManager>("Bomb");
+            var bomb = Make<BombHighlightManager>("Bomb");
             bomb.rightPositionHolder = new GameObject("Right");
             bomb.rightPositionHolder.transform.parent = bomb.transform;
 
-            var level = Add<LevelManager>("LevelManager");
-            level.PlayerTile = Add<TileObject>("Player");
-            var tile = Add<TileObject>("Tile");
+            var level = Make<LevelManager>("LevelManager");
+            level.PlayerTile = Make<TileObject>("Player");
+            var tile = Make<TileObject>("Tile");
             tile.tileColor = 1;
-            var lockSprite = Add<UISprite>("Lock", tile.transform);
+            var lockSprite = Make<UISprite>("Lock", tile.transform);
             lockSprite.gameObject.AddComponent<AlertViewLock>();
-            var anim = Add<LockAnimationController>("LockAnim");
+            var anim = Make<LockAnimationController>("LockAnim");
             anim.animationFrequencyTime = 1e-6f;
-            Add<UISprite>("Sprite", anim.transform);
+            Make<UISprite>("Sprite", anim.transform);
 
-            var moved = Add<RepositionComponent>("Reposition");
+            var moved = Make<RepositionComponent>("Reposition");
             moved.transform.position = new Vector3(5, 5);
             (moved.X, moved.Y) = (1, 2);
             var upper = new GameObject("Upper");
             new GameObject("Life").transform.parent = upper.transform;
             upper.AddComponent<SelectMenuUpper>();
-            var removed = Add<RemoveComponent>("Remove").gameObject;
-            var hand = Add<UISprite>("Hand");
+            var removed = Make<RemoveComponent>("Remove").gameObject;
+            var hand = Make<UISprite>("Hand");
             hand.gameObject.AddComponent<TutorialHand>();
             var cheats = new GameObject("Cheats");
             new GameObject("Button").transform.parent = cheats.transform;
@@ -99,7 +99,7 @@ namespace Game.Tests
         [Fact]
         public void HelperRenvinixLooksUpUntilFound()
         {
-            var r = Add<RENVINIXMonoBehaviour>("R");
+            var r = Make<RENVINIXMonoBehaviour>("R");
             GameObject go = r.gameObject;
             var label = go.AddComponent<UILabel>();
             var unreadable = new Mesh { isReadable = false };
@@ -110,7 +110,7 @@ namespace Game.Tests
             Mesh mesh = r.MeshRENVINIX;
             Assert.True(mesh != unreadable && mesh.isReadable && mesh == go.GetComponent<MeshFilter>().mesh);
             Assert.Null(r.MainCameraTransformRENVINIX);
-            Assert.Same(Add<Camera>("Camera").transform, r.MainCameraTransformRENVINIX);
+            Assert.Same(Make<Camera>("Camera").transform, r.MainCameraTransformRENVINIX);
         }
     }
 }

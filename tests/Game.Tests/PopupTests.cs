@@ -12,22 +12,6 @@ namespace Game.Tests
     {
         static DaldeVelPopupManager M => DaldeVelPopupManager.Singleton;
 
-        internal static GameObject Node(GameObject root, string path)
-        {
-            Transform t = root.transform;
-            foreach (string n in path.Split('/'))
-            {
-                Transform c = t.Find(n);
-                if (c == null) { c = new GameObject(n).transform; c.parent = t; }
-                t = c;
-            }
-            return t.gameObject;
-        }
-
-        internal static T Add<T>(GameObject root, string path) where T : Component, new() => Node(root, path).AddComponent<T>();
-
-        internal static string Text(Transform t, string path) => t.Find(path).GetComponent<UILabel>().text;
-
         static Vector3 Pos(Transform t, string path) => t.Find(path).localPosition;
 
         // A prefab stand-in: registered, so it stays out of the scene.

@@ -198,6 +198,7 @@ namespace Game.Tests
             Saga.CurrentState.StateMachine.ChangeState(new DaldeVelSagaLoadingFacebookUserDataState(() => successes++, fails.Add));
             Assert.IsType<DaldeVelSagaOfflineState>(Saga.CurrentState);
             Assert.Equal("Not logged in", fails[1]);
+            Assert.Equal(3, Debug.Logged.FindAll(l => l == "BHFacebook user: not logged in").Count);
             Assert.Equal(2, fails.Count);
             Assert.Equal(0, successes);
             Assert.False(view.gameObject.activeSelf);

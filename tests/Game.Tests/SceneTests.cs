@@ -28,7 +28,7 @@ namespace Game.Tests
             return g;
         }
 
-        internal static T Add<T>(string name, Transform parent = null) where T : Component, new()
+        internal static T Make<T>(string name, Transform parent = null) where T : Component, new()
         {
             var g = new GameObject(name);
             g.transform.parent = parent;
@@ -66,7 +66,7 @@ namespace Game.Tests
         {
             Saga.LostLife();
             GameObject root = Go("LostLife");
-            foreach (string n in new[] { "Old", "New" }) Add<UILabel>("Label", Go(n, root.transform).transform);
+            foreach (string n in new[] { "Old", "New" }) Make<UILabel>("Label", Go(n, root.transform).transform);
             var lost = root.AddComponent<LostLifePanelBehaviour>();
             lost.LostLifeSound = new AudioClip();
             root.SetActive(true);
@@ -80,13 +80,13 @@ namespace Game.Tests
             Assert.Same(lost.LostLifeSound, ((AudioSource)UnityEngine.Object.FindObjectOfType(typeof(AudioSource))).clip);
 
             for (int i = 0; i < 4; i++) Saga.LostLife();
-            var outOf = Add<OutOfLifesPanelBehaviour>("OutOfLifes");
+            var outOf = Make<OutOfLifesPanelBehaviour>("OutOfLifes");
             var play = outOf.Play();
             Assert.True(play.MoveNext() && play.MoveNext());
             Saga.AddLife(1);
             Assert.False(play.MoveNext());
 
-            Add<CheatLoose>("Cheat").SendMessage("OnClick");
+            Make<CheatLoose>("Cheat").SendMessage("OnClick");
             EngineLoop.RunFrame();
             Assert.Equal("Loose", Application.loadedLevelName);
             NoErrors();
@@ -96,10 +96,10 @@ namespace Game.Tests
         {
             S.SetCurrentLevel(level);
             victory = Go("Victory");
-            Add<LevelManager>("LevelManager").Victory = victory;
+            Make<LevelManager>("LevelManager").Victory = victory;
             GameObject root = Go("UI Root");
             root.AddComponent<UIRoot>();
-            Add<CutsceneButtonBehaviour>("Skip", Go("Panel", root.transform).transform);
+            Make<CutsceneButtonBehaviour>("Skip", Go("Panel", root.transform).transform);
             root.SetActive(true);
             return root;
         }
@@ -151,19 +151,19 @@ namespace Game.Tests
             EngineLoop.RunFrame();
             GameObject root = Go("SelectWorld");
             worlds = Go("Worlds", root.transform);
-            Transform grid = Add<UIGrid>("Grid", worlds.transform).transform;
+            Transform grid = Make<UIGrid>("Grid", worlds.transform).transform;
             foreach (int i in new[] { 2, 0, 1 })
             {
-                var w = Add<SelectWorldWorldElementBehaviour>("World" + i, grid);
+                var w = Make<SelectWorldWorldElementBehaviour>("World" + i, grid);
                 w.Index = i;
-                w.playButton = Add<SceneShowProbe>("Play", w.transform).gameObject;
+                w.playButton = Make<SceneShowProbe>("Play", w.transform).gameObject;
             }
             index = root.AddComponent<DragPanedPagedIndexerBehaviour>();
             index.Count = 3;
             var buttons = new gridMoveButton[2];
             for (int k = 0; k < 2; k++)
             {
-                buttons[k] = Add<gridMoveButton>(k == 0 ? "Left" : "Right", root.transform);
+                buttons[k] = Make<gridMoveButton>(k == 0 ? "Left" : "Right", root.transform);
                 (buttons[k].moveIndex, buttons[k].index, buttons[k].go) = (k * 2 - 1, index, worlds);
             }
             root.SetActive(true);
@@ -201,7 +201,7 @@ namespace Game.Tests
         [Fact]
         public void SceneDisplayOptions()
         {
-            var icon = Add<UISprite>("Fullscreen");
+            var icon = Make<UISprite>("Fullscreen");
             icon.gameObject.AddComponent<fullscreenOption>();
             icon.gameObject.AddComponent<fullscreenIconUpdate>();
             EngineLoop.RunFrame();
@@ -213,7 +213,7 @@ namespace Game.Tests
             Assert.Equal((false, 1024, 576), (Screen.fullScreen, Screen.width, Screen.height));
             Screen.SetResolution(1024, 768, false);
 
-            Add<Camera>("UI Camera").orthographicSize = 4;
+            Make<Camera>("UI Camera").orthographicSize = 4;
             GameObject go = Go("Map Camera");
             var v = go.AddComponent<UIViewport>();
             (v.topLeft, v.bottomRight, v.fullSize) = (new GameObject("TL").transform, new GameObject("BR").transform, 2);
@@ -224,7 +224,7 @@ namespace Game.Tests
             Camera cam = go.GetComponent<Camera>();
             Assert.Equal((new Rect(0.3125f, 0.25f, 0.375f, 0.5f), 1f), (cam.rect, cam.orthographicSize));
 
-            Add<QuitButton>("Quit").SendMessage("OnClick");
+            Make<QuitButton>("Quit").SendMessage("OnClick");
             Assert.Contains("Application.Quit", Debug.Logged);
             NoErrors();
         }
@@ -232,20 +232,20 @@ namespace Game.Tests
         [Fact]
         public void SceneGameCenterFailsAndBannerHides()
         {
-            Add<ActiveGameCenterButtonBehaviour>("GameCenter").SendMessage("OnClick");
+            Make<ActiveGameCenterButtonBehaviour>("GameCenter").SendMessage("OnClick");
             Assert.Contains("GameCenter Star Status: False", Debug.Logged);
             BHFacebook.Singleton.TestUser = new BHFacebookUser { Id = "1", Name = "A" };
             BHFacebook.Singleton.Login(() => { }, m => { });
             GameObject panel = Go("AchievementPanel");
             Transform info = Go("Info", panel.transform).transform;
-            Add<UITexture>("Picture", info);
-            Add<UILabel>("Label", info);
+            Make<UITexture>("Picture", info);
+            Make<UILabel>("Label", info);
             var p = panel.AddComponent<AchievementPanelBehaviour>();
             panel.SetActive(true);
             p.Achievement = AchievementSystem.Singleton.AllAchievements["stars/total30"];
             panel.SendMessage("ActiveGameCenterClick");
             Assert.Empty(BHFacebook.Singleton.Feeds);
-            Add<HideBanner>("Banner");
+            Make<HideBanner>("Banner");
             EngineLoop.RunFrame();
             Assert.True(BHAds.Singleton.BannerHidden);
             NoErrors();

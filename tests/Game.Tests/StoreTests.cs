@@ -25,23 +25,7 @@ namespace Game.Tests
             return failed;
         }
 
-        static GameObject Node(GameObject root, string path)
-        {
-            Transform t = root.transform;
-            foreach (string n in path.Split('/'))
-            {
-                Transform c = t.Find(n);
-                if (c == null) { c = new GameObject(n).transform; c.parent = t; }
-                t = c;
-            }
-            return t.gameObject;
-        }
-
-        static T Add<T>(GameObject root, string path) where T : Component, new() => Node(root, path).AddComponent<T>();
-
         static void Many<T>(GameObject root, params string[] paths) where T : Component, new() => Array.ForEach(paths, p => Add<T>(root, p));
-
-        static string Text(GameObject root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
 
         // The UI camera holding the scene's popup root (PopupControlBehaviour with its prefabs).
         static PopupControlBehaviour PopupRoot(bool store = false)
@@ -287,7 +271,7 @@ namespace Game.Tests
         {
             PopupControlBehaviour root = PopupRoot();
             GameObject go = Desktop(root, "powerup.bomb");
-            Assert.Equal(("Bomba", "Jedna bomba", "100"), (Text(go, "title"), Text(go, "description"), Text(go, "Button/Label")));
+            Assert.Equal(("Bomba", "Jedna bomba", "100"), (Text(go.transform, "title"), Text(go.transform, "description"), Text(go.transform, "Button/Label")));
             Assert.Equal("Powerups/bomb", go.transform.Find("Image/Sprite").GetComponent<UISprite>().spriteName);
             Save.SetGold(150);
             go.SendMessage("BuyButtonClickEvent");
@@ -296,7 +280,7 @@ namespace Game.Tests
 
             go.SendMessage("BuyButtonClickEvent");
             GameObject alert = root.transform.GetChild(0).gameObject;
-            Assert.Equal(("Za mało monet", "Nie masz dość monet."), (Text(alert, "Title"), Text(alert, "Text/Label")));
+            Assert.Equal(("Za mało monet", "Nie masz dość monet."), (Text(alert.transform, "Title"), Text(alert.transform, "Text/Label")));
             Assert.False(Node(alert, "Button2").activeSelf);
             go.SendMessage("BuyButtonClickEvent");
             Assert.Equal(1, root.transform.childCount);
@@ -319,7 +303,7 @@ namespace Game.Tests
             Assert.Equal(0, root.transform.childCount);
             go.SendMessage("BuyButtonClickEvent");
             GameObject alert = root.transform.GetChild(0).gameObject;
-            Assert.Equal(("Za mało dolców", "Tak"), (Text(alert, "Title"), Text(alert, "Button2/Label")));
+            Assert.Equal(("Za mało dolców", "Tak"), (Text(alert.transform, "Title"), Text(alert.transform, "Button2/Label")));
             Node(alert, "Button2").SendMessage("OnClick");
             UICamera cam = root.transform.parent.GetComponent<UICamera>();
             Assert.False(cam.enabled);
@@ -364,7 +348,7 @@ namespace Game.Tests
             S.GetAvaliableItemCountStore();
             DaldeVelPopupManager.Singleton.ShowPromotionalPopup(S.PromotionItem);
             GameObject popup = root.transform.GetChild(0).gameObject;
-            Assert.Equal(("Mikstura", "75", "150", "50%"), (Text(popup, "Title"), Text(popup, "Price"), Text(popup, "NormalPrice"), Text(popup, "DropRate")));
+            Assert.Equal(("Mikstura", "75", "150", "50%"), (Text(popup.transform, "Title"), Text(popup.transform, "Price"), Text(popup.transform, "NormalPrice"), Text(popup.transform, "DropRate")));
             Node(popup, "Buy").SendMessage("OnClick");
             EngineLoop.RunFrame();
             Assert.Equal((25, 1, 0), (Save.GetGold(), RENVINIXLoadSaveManager.GetConsumablePotionAmount(), root.transform.childCount));

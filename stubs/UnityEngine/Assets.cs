@@ -65,9 +65,8 @@ namespace UnityEngine
         float startTime = float.NaN;
 
         public void Play() { startTime = Time.time; }
-        public void Stop() { startTime = float.NaN; }
 
-        // Plays while its clip lasts, counted in engine time; a looping clip plays until stopped.
+        // Plays while its clip lasts, counted in engine time; a looping clip plays on.
         public bool isPlaying { get { return clip != null && !float.IsNaN(startTime) && (loop || Time.time < startTime + clip.length); } }
     }
 

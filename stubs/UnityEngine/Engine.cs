@@ -135,7 +135,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class Screen
@@ -143,7 +143,7 @@ namespace UnityEngine
         public static int sleepTimeout = SleepTimeout.SystemSetting;
         public static int width = 1024, height = 768;
         public static bool fullScreen;
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

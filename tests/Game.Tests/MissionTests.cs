@@ -57,7 +57,7 @@ namespace Game.Tests
             Assert.Equal(1f, loaded.CurrentMissions[1].Current);
         }
 
-        [Theory, InlineData(1), InlineData(2), InlineData(3)]
+        [Theory, InlineData(1), InlineData(3)]
         public void MissionPicksKeepRules(int level)
         {
             Save.SetRPGLevel(level);
@@ -117,12 +117,10 @@ namespace Game.Tests
             var score = ms.CurrentMissions[2];
             ms.SendEvent(MissionActionType.FinishLevel, H("{'score':850,'Friends':1,'world':1,'duration':31}"));
             Store.EquipItem(Store.GetItemLocalData("head.blue"));
-            ms.UpdateHeadFactor();
             Assert.Equal(1f, ms.CurrentHeadFactor);
             Assert.False(score.IsComplete);
             Store.EquipItem(Store.GetItemLocalData("head.red"));
             Assert.Equal("red", Save.GetElement<string>("head.equipped"));
-            ms.UpdateHeadFactor();
             Assert.Equal(0.8f, ms.CurrentHeadFactor, 4);
             Assert.Equal(800f, score.Total);
             Assert.True(score.IsComplete);

@@ -5,7 +5,6 @@ using Alien.Achievements;
 using DaldeVel.Manager;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.PopupTests;
 
 namespace Game.Tests
 {
@@ -15,7 +14,7 @@ namespace Game.Tests
 
         static Transform Login(bool logged)
         {
-            Transform root = Root().transform;
+            Transform root = PopupRoot().transform;
             Fb.TestUser = new BHFacebookUser { Id = "7", Friends = { new BHFacebookUser { Id = "8", Score = 105 }, new BHFacebookUser { Id = "9" } } };
             if (logged)
                 DaldeVelSagaManager.Singleton.CurrentState.LoginWithFacebook(() => { }, m => { });
@@ -75,7 +74,7 @@ namespace Game.Tests
         [InlineData(false, "OnRetryButtonClick", 0, 0, "")]
         public void PanelEnd(bool video, string button, int level, int lives, string scene)
         {
-            Transform root = Root().transform;
+            Transform root = PopupRoot().transform;
             DaldeVelLoadSaveManager.Singleton.SetCurrentLevel(level);
             DaldeVelLoadSaveManager.Singleton.SetElement("life.count", lives);
             DaldeVelLoadSaveManager.Singleton.SetElement("life.lastTime", DateTime.Now.Ticks);

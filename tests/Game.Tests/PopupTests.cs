@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using DaldeVel.Manager;
 using Promotional;
 using UnityEngine;
@@ -14,63 +13,6 @@ namespace Game.Tests
 
         static Vector3 Pos(Transform t, string path) => t.Find(path).localPosition;
 
-        // A prefab stand-in: registered, so it stays out of the scene.
-        internal static GameObject Prefab(string name)
-        {
-            var go = new GameObject(name);
-            Resources.Register("Test/" + name, go);
-            return go;
-        }
-
-        // The UI camera holding the loading view and the popup root with its prefabs.
-        internal static PopupControlBehaviour Root(bool checkPromotion = false)
-        {
-            GameObject image = Prefab("Image"), promo = Prefab("Promotional");
-            Add<UISprite>(image, "Sprite");
-            Add<UILabel>(image, "Label");
-            var p = new[] { Prefab("Popup"), Prefab("Alert") };
-            foreach (GameObject go in p)
-            {
-                go.AddComponent<UIAnchor>();
-                go.AddComponent<BringAnimation>();
-                foreach (string l in "Title Text/Label Button1/Label Button2/Label".Split(' '))
-                    Add<UILabel>(go, l).transform.localScale = new Vector3(20, 20, 1);
-                Add<UISprite>(go, "Background/Base");
-                Add<UISprite>(go, "Text/Base");
-                Node(go, "Background/Graves");
-                Add<UIGrid>(go, "Images");
-                for (int b = 1; b <= 2; b++)
-                {
-                    GameObject button = Node(go, "Button" + b);
-                    button.transform.localPosition = new Vector3(b * 240 - 360, 0, 0);
-                    button.AddComponent<BoxCollider>();
-                    button.AddComponent<PopupClickDelegateBehaviour>();
-                    UISprite bg = Add<UISprite>(button, "Background");
-                    (bg.width, bg.height, bg.transform.localScale) = (200, 60, new Vector3(1, 60, 1));
-                }
-            }
-            Add<PopupCloseButtonBehaviour>(p[0], "CloseButton");
-            Add<CloseButtonBehaviour>(p[1], "CloseButton");
-            UIPopup popup = p[0].AddComponent<UIPopup>();
-            (popup.ImagePrefab, popup.MinTextBaseHeight) = (image, 100);
-            UIAlertPopup alert = p[1].AddComponent<UIAlertPopup>();
-            (alert.MinTextBaseHeight, alert.Width) = (100, 500);
-            promo.AddComponent<PromotionalPopupBehaviour>();
-            foreach (string l in "Title Description Price NormalPrice DropRate".Split(' '))
-                Add<UILabel>(promo, l);
-            Add<UISprite>(promo, "Image");
-            Resources.Register("Promotions/BlackFriday/Promotion", new GameObject("BlackFriday"));
-
-            var cam = new GameObject("Camera");
-            Add<LoadingViewControlBehaviour>(cam, "Loading").Label = Add<UILabel>(cam, "Loading/Label");
-            GameObject root = Node(cam, "Popups");
-            root.SetActive(false);
-            var c = root.AddComponent<PopupControlBehaviour>();
-            (c.Popup, c.AlertPopup, c.LifePopup, c.PromotionalPopup, c.HasCheckPromotionPopup) = (p[0], p[1], p[1], promo, checkPromotion);
-            root.SetActive(true);
-            return c;
-        }
-
         static void Click(Transform t, string path)
         {
             t.Find(path).SendMessage("OnClick");
@@ -80,7 +22,7 @@ namespace Game.Tests
         [Fact]
         public void PopupShowsAndCloses()
         {
-            Transform root = Root().transform;
+            Transform root = PopupRoot().transform;
             int first = 0, second = 0, destroyed = 0;
             M.ShowPopup("Tytuł", "Tekst", "OK", b => first++, images: new List<ImageInfo> { new ImageInfo("Coins", 5, "x"), new ImageInfo("Star") });
             Transform p = root.GetChild(0), images = p.Find("Images");
@@ -101,7 +43,7 @@ namespace Game.Tests
         [Fact]
         public void PopupLaysOutAndStacks()
         {
-            Transform root = Root().transform;
+            Transform root = PopupRoot().transform;
             M.ShowPopup("Hello", "a\nb", "OK", null, "Cancel", null, new List<ImageInfo> { new ImageInfo("Coins"), new ImageInfo("Star") });
             Transform p = root.GetChild(0);
             Assert.Equal(new Vector3(632, 605, 1), p.Find("Background/Base").localScale);
@@ -122,7 +64,7 @@ namespace Game.Tests
         [InlineData(true, "Nie", -120f, 267, -43.75f)]
         public void PopupAlertLaysOut(bool longTitle, string second, float x, int height, float y)
         {
-            Root();
+            PopupRoot();
             Transform p = M.ShowAlertPopup(longTitle ? new string('x', 76) : "Hello", "a\nb", "OK", null, second).transform;
             UISprite b = p.Find("Background/Base").GetComponent<UISprite>();
             Assert.Equal((500, height, longTitle ? 10 : 20, 100), (b.width, b.height, p.Find("Title").GetComponent<UILabel>().height, p.Find("Text/Base").GetComponent<UISprite>().height));
@@ -136,7 +78,7 @@ namespace Game.Tests
         {
             var shown = new List<int>();
             for (int i = 1; i <= 13; i++)
-                if (Root(true).transform.childCount > 0)
+                if (PopupRoot(true).transform.childCount > 0)
                     shown.Add(i);
             Assert.Equal(new[] { 5, 12 }, shown);
             Assert.Equal(10, PopupControlBehaviour.PromotionalLoop);
@@ -145,22 +87,22 @@ namespace Game.Tests
         [Fact]
         public void PopupSaleButton()
         {
-            Transform root = Root().transform;
+            Transform root = PopupRoot().transform;
             var go = new GameObject("Sale");
             Add<UILabel>(go, "Button/Label");
             var sale = go.AddComponent<PromotionalControlBehaviour>();
             EngineLoop.RunFrame();
             Assert.False(sale.Button.activeSelf);
-            // The store lists promotions on counting after a gold change; this sale ends in 1.9 s.
+            // The store lists promotions on counting after a gold change; this sale ends in 1 s.
             DaldeVelLoadSaveManager.Singleton.SetGold(100);
             DaldeVelLoadSaveManager.Singleton.AddRPGLevel();
             DaldeVelStoreManager.Singleton.GetAvaliableItemCountStore();
             var s = DaldeVelStoreManager.Singleton.PromotionItem.Sale;
-            (s.StartTime, s.Duration) = (DateTime.UtcNow.AddMinutes(-1), 1 + 1.9f / 60);
+            (s.StartTime, s.Duration) = (DateTime.UtcNow.AddMinutes(-1), 1 + 1f / 60);
             EngineLoop.RunFrames(30);
             Assert.Equal((true, Vector3.one, "Mikstura"), (sale.Button.activeSelf, sale.transform.localScale, Text(root.GetChild(0), "Title")));
             sale.SendMessage("OnPromotionalButtonClick");
-            Thread.Sleep(2000);
+            System.Threading.Thread.Sleep(1100);
             EngineLoop.RunFrames(20);
             Assert.IsType<PromotionalControlBehaviourIdleState>(sale.FSM.CurrentState);
             Assert.False(sale.Button.activeSelf);

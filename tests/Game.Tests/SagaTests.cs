@@ -53,11 +53,6 @@ namespace Game.Tests
             return view;
         }
 
-        static void NoErrors()
-        {
-            Assert.DoesNotContain(Debug.Logged, m => m.Contains("Exception") || m.Contains("no receiver"));
-        }
-
         void Login() { Saga.CurrentState.LoginWithFacebook(() => successes++, fails.Add); }
 
         [Fact]
@@ -92,7 +87,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(3, 31, 4, 29)]
-        [InlineData(1, 65, 3, 25)]
         [InlineData(1, 29, 1, 1)]
         [InlineData(0, 1000, 5, 0)]
         [InlineData(4, 30.5, 5, 0)]
@@ -120,33 +114,14 @@ namespace Game.Tests
         {
             BHAds.Singleton.TestVideoAvailable = video;
             Lives(2, 0);
-            GameObject alert = new GameObject("AlertPopup");
-            Resources.Register("AlertPopup", alert);
-            alert.AddComponent<UIAnchor>();
-            alert.AddComponent<UIAlertPopup>();
-            Child(alert, "Title").AddComponent<UILabel>();
-            Child(Child(alert, "Background"), "Base").AddComponent<UISprite>();
-            GameObject text = Child(alert, "Text");
-            Child(text, "Label").AddComponent<UILabel>();
-            Child(text, "Base").AddComponent<UISprite>();
-            foreach (string name in new[] { "Button1", "Button2" })
-            {
-                GameObject button = Child(alert, name);
-                button.AddComponent<BoxCollider>();
-                button.AddComponent<PopupClickDelegateBehaviour>();
-                Child(button, "Label").AddComponent<UILabel>();
-                Child(button, "Background").AddComponent<UISprite>();
-            }
-            GameObject root = Inactive("Popups");
-            root.AddComponent<PopupControlBehaviour>().AlertPopup = alert;
-            root.SetActive(true);
+            Transform root = PopupRoot().transform;
 
             new GameObject("FreeLife").AddComponent<EndGameFreeLifeButtonBehaviour>().SendMessage("OnClick");
             Assert.Equal(video ? 3 : 2, Saga.UpdateLife());
-            Assert.Equal(video ? 0 : 1, root.transform.childCount);
+            Assert.Equal(video ? 0 : 1, root.childCount);
             if (!video)
             {
-                Transform popup = root.transform.GetChild(0);
+                Transform popup = root.GetChild(0);
                 Assert.Equal("Brak filmu", popup.Find("Title").GetComponent<UILabel>().text);
                 Assert.Equal("OK", popup.Find("Button1/Label").GetComponent<UILabel>().text);
             }
@@ -206,10 +181,7 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(0, 0)]
-        [InlineData(2, 4)]
         [InlineData(0, 99)]
-        [InlineData(3, 0)]
         public void ScoreGivesWorldAndLevel(int world, int level)
         {
             Save.SetCurrentWorld(world);

@@ -35,10 +35,6 @@ namespace Game.Tests
             return go;
         }
 
-        static void NoErrors() =>
-            Assert.DoesNotContain(Debug.Logged, m => m.Contains("Exception") || m.Contains("no receiver"));
-
-        // A restart: the engine reloads PlayerPrefs from disk and the save manager is made anew.
         static void Finish(int w, int l, int stars)
         {
             S.SetCurrentWorld(w);
@@ -59,19 +55,13 @@ namespace Game.Tests
         [Fact]
         public void StartShowsEachSplashThenMainMenu()
         {
-            UITexture tex = null;
-            Make<ApplicationInitializationScript>(b => { tex = b.gameObject.AddComponent<UITexture>(); b.splash = b.gameObject; });
+            string[] pngs = Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "Branding"), "*.png");
+            Assert.NotEmpty(pngs);
+            Assert.Equal(0, Program.Main());
+            Assert.InRange(Time.frameCount, pngs.Length * 120, pngs.Length * 120 + 2);
             Assert.Equal(5, S.GetElement<int>("life.count"));
             Assert.NotNull(BHAAPI.Singleton.BHAPIBehaviour);
-            int pngs = Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "Branding"), "*.png").Length;
-            Assert.True(pngs > 0);
-            int frames = 0;
-            for (; Application.loadedLevelName != "MainMenu" && frames < 10000; frames++)
-            {
-                EngineLoop.RunFrame();
-            }
-            Assert.InRange(frames, pngs * 120, pngs * 120 + 2);
-            Assert.NotNull(tex.mainTexture);
+            Assert.All(pngs, png => Assert.Contains(Path.GetFullPath(png), Debug.Logged));
             NoErrors();
         }
 

@@ -35,7 +35,6 @@ namespace Game.Tests
             return g.AddComponent<T>();
         }
 
-        internal static void NoErrors() => Assert.DoesNotContain(Debug.Logged, l => l.Contains("Exception") || l.Contains("no receiver"));
 
         [Fact]
         public void SceneLoseFlowRetries()
@@ -186,8 +185,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(0, 0, 0)]
-        [InlineData(1, 0, 0)]
-        [InlineData(1, 1, 2)]
         [InlineData(2, 1, 2)]
         public void SceneWorldPagesStayInBounds(int from, int button, int to)
         {

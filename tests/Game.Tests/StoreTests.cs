@@ -27,39 +27,6 @@ namespace Game.Tests
 
         static void Many<T>(GameObject root, params string[] paths) where T : Component, new() => Array.ForEach(paths, p => Add<T>(root, p));
 
-        // The UI camera holding the scene's popup root (PopupControlBehaviour with its prefabs).
-        static PopupControlBehaviour PopupRoot(bool store = false)
-        {
-            var alert = new GameObject("AlertPopup");
-            Resources.Register("Test/AlertPopup", alert);
-            alert.AddComponent<UIAnchor>();
-            alert.AddComponent<UIAlertPopup>().Width = 400;
-            Many<UILabel>(alert, "Title", "Text/Label", "Button1/Label", "Button2/Label");
-            Many<UISprite>(alert, "Background/Base", "Text/Base", "Button1/Background", "Button2/Background");
-            Many<PopupClickDelegateBehaviour>(alert, "Button1", "Button2");
-            Many<BoxCollider>(alert, "Button1", "Button2");
-            Node(alert, "Background/Graves");
-            Node(alert, "Images");
-            var promo = new GameObject("PromotionalPopup");
-            Resources.Register("Test/PromotionalPopup", promo);
-            promo.AddComponent<PromotionalPopupBehaviour>();
-            Many<UILabel>(promo, "Title", "Description", "Price", "NormalPrice", "DropRate");
-            Add<UISprite>(promo, "Image");
-            Add<BuyButtonBehaviour>(promo, "Buy");
-
-            var cam = new GameObject("Camera");
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            GameObject go = Node(cam, "Popups");
-            go.SetActive(false);
-            var p = go.AddComponent<PopupControlBehaviour>();
-            p.AlertPopup = alert;
-            p.PromotionalPopup = promo;
-            p.Store = store;
-            go.SetActive(true);
-            return p;
-        }
-
         static GameObject Desktop(PopupControlBehaviour root, string id)
         {
             GameObject go = Node(root.transform.parent.gameObject, "Item" + id);
@@ -72,8 +39,6 @@ namespace Game.Tests
             return go;
         }
 
-        static void NoErrors() => Assert.DoesNotContain(Debug.Logged, l => l.Contains("Exception") || l.Contains("no receiver"));
-
         [Fact]
         public void CatalogueItems()
         {
@@ -83,6 +48,12 @@ namespace Game.Tests
             Assert.Equal(("powerup.upgradable.timemachine", 3, 200, 0), (tm.PersistID, tm.MaxLevel, tm.Price, tm.CurrentRequiredLevel));
             DaldeVelStoreItem pack = Item("powerup.bombpack");
             Assert.Equal(("powerup.consumable.bomb", 10, "10 bomb", "49", "99"), (pack.PersistID, pack.Amount, pack.DisplayDescription, pack.DisplayPrice, pack.DisplayNormalPrice));
+            Assert.True(S.CheckAvaibleItem("head.blue"));
+            // A period ending today is over: the item is hidden, unless owned.
+            ArrayList period = DaldeVelConstantsManager.Singleton.GetElement<ArrayList>("periods", "valentineflashsale");
+            period[1] = DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.False(S.CheckAvaibleItem("head.blue"));
+            Save.SetElement(Item("head.blue").PersistID, true);
             Assert.True(S.CheckAvaibleItem("head.blue"));
             AbstractMission m = MissionSystem.Singleton.CurrentMissions[0];
             DaldeVelStoreItem mi = Item("mission.1");
@@ -165,10 +136,8 @@ namespace Game.Tests
             Buy("head.red");
             Assert.Equal("red", Save.GetElement<string>("head.equipped"));
             Assert.True(Item("head.red").HasItem);
-            MissionSystem.Singleton.UpdateHeadFactor();
             Assert.Equal(0.8f, MissionSystem.Singleton.CurrentHeadFactor, 3);
             S.UnequipItem(Item("head.red"));
-            MissionSystem.Singleton.UpdateHeadFactor();
             Assert.Equal((1f, ""), (MissionSystem.Singleton.CurrentHeadFactor, Save.GetElement<string>("head.equipped")));
             S.EquipItem(Item("head.blue"));
             S.EquipItem(Item("powerup.bomb"));
@@ -323,7 +292,7 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
             Assert.False(cam.GetComponent<Camera>().enabled);
 
-            PopupControlBehaviour store = PopupRoot(true);
+            PopupControlBehaviour store = PopupRoot(store: true);
             var go = new GameObject("Store");
             go.SetActive(false);
             var control = go.AddComponent<IStoreControlBehaviour>();

@@ -90,13 +90,10 @@ namespace Game.Tests
             Transform root = PopupRoot().transform;
             var go = new GameObject("Sale");
             Add<UILabel>(go, "Button/Label");
-            var sale = go.AddComponent<PromotionalControlBehaviour>();
-            EngineLoop.RunFrame();
-            Assert.False(sale.Button.activeSelf);
-            // The store lists promotions on counting after a gold change; this sale ends in 1 s.
-            DaldeVelLoadSaveManager.Singleton.SetGold(100);
             DaldeVelLoadSaveManager.Singleton.AddRPGLevel();
-            DaldeVelStoreManager.Singleton.GetAvaliableItemCountStore();
+            var sale = go.AddComponent<PromotionalControlBehaviour>();
+            Assert.False(sale.Button.activeSelf);
+            // A fresh session, no purchase and no gold change: the catalogue's sale, made to end in 1 s.
             var s = DaldeVelStoreManager.Singleton.PromotionItem.Sale;
             (s.StartTime, s.Duration) = (DateTime.UtcNow.AddMinutes(-1), 1 + 1f / 60);
             EngineLoop.RunFrames(30);

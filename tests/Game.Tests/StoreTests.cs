@@ -186,8 +186,9 @@ namespace Game.Tests
         [Fact]
         public void SectionCountsAndPromotions()
         {
-            Assert.Null(S.PromotionItem);
+            // A session that starts with saved gold counts it at once.
             Save.SetGold(1000);
+            Restart();
             Assert.Equal(new[] { 1, 3, 0, 0, 2, 0 }, new[] { 0, 1, 2, 3, 4, 9 }.Select(S.GetAvaliableItemCount));
             Assert.Equal(3, S.GetAvaliableItemCountStore());
             Assert.Equal(new[] { "potion", "bomb" }, S.PromotionItems.Select(i => i.Id));
@@ -214,7 +215,9 @@ namespace Game.Tests
             Hashtable Data(double price)
             {
                 Hashtable data = ((TextAsset)Resources.Load("Constants/item")).text.hashtableFromJson();
-                ((Hashtable)((Hashtable)data["head"])["red"])["price"] = price;
+                Hashtable red = (Hashtable)((Hashtable)data["head"])["red"];
+                (red["promotion_price"], red["promotion_duration"], red["promotion_sale_text"]) = (price, 12.0, "");
+                red["promotion_start"] = DateTime.UtcNow.AddMinutes(-2).ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                 return data;
             }
             BHClient.Singleton.TestStoreData = Data(7);
@@ -226,8 +229,9 @@ namespace Game.Tests
             Assert.NotNull(DaldeVelSagaManager.Singleton);
             EngineLoop.RunFrames(18);
             Assert.Equal(500, Item("head.red").Price);
+            Assert.Equal("potion", S.PromotionItem.Id);
             EngineLoop.RunFrame();
-            Assert.Equal(7, Item("head.red").Price);
+            Assert.Equal((7, 7), (Item("head.red").Price, S.PromotionItem.Price));
             BHClient.Singleton.TestStoreData = Data(8);
             EngineLoop.RunFrames(100);
             S.CheckStoreUpdate();
@@ -312,9 +316,7 @@ namespace Game.Tests
         public void PromotionalPopupBuys()
         {
             PopupControlBehaviour root = PopupRoot();
-            Assert.Null(S.PromotionItem);
             Save.SetGold(100);
-            S.GetAvaliableItemCountStore();
             DaldeVelPopupManager.Singleton.ShowPromotionalPopup(S.PromotionItem);
             GameObject popup = root.transform.GetChild(0).gameObject;
             Assert.Equal(("Mikstura", "75", "150", "50%"), (Text(popup.transform, "Title"), Text(popup.transform, "Price"), Text(popup.transform, "NormalPrice"), Text(popup.transform, "DropRate")));

@@ -66,9 +66,13 @@ namespace DaldeVel.Manager {
 
         /// <summary>
         /// Only the first promotion is offered, and only while its sale is active; otherwise null.
+        /// The first read builds the promotion list.
         /// </summary>
         public DaldeVelStoreItem PromotionItem {
             get {
+                if (itemsToBuySection == null) {
+                    CheckItemsToBuy();
+                }
                 if (promotionItems != null && promotionItems.Count > 0) {
                     if (promotionItems[0].Sale.IsActive) {
                         return promotionItems[0];
@@ -102,6 +106,7 @@ namespace DaldeVel.Manager {
                 BHClient.Singleton.GetStoreData(
                     (storeData) => {
                         itemData = storeData;
+                        CheckItemsToBuy();
                         isCheckingItem = false;
                     },
                     () => {
@@ -300,11 +305,11 @@ namespace DaldeVel.Manager {
         }
 
         /// <summary>
-        /// Counts are only recomputed when gold has changed since the last call; a bucks change
-        /// alone leaves them as they were. An index past the known sections returns 0.
+        /// Counts are built on the first call, then only recomputed when gold has changed since the
+        /// last call; a bucks change alone leaves them as they were. An index past the known sections returns 0.
         /// </summary>
         public int GetAvaliableItemCount(int sectionIndex) {
-            if (lastGold != DaldeVelLoadSaveManager.Singleton.GetGold()) {
+            if (itemsToBuySection == null || lastGold != DaldeVelLoadSaveManager.Singleton.GetGold()) {
                 CheckItemsToBuy();
                 lastGold = DaldeVelLoadSaveManager.Singleton.GetGold();
             }
@@ -320,7 +325,7 @@ namespace DaldeVel.Manager {
         /// items.
         /// </summary>
         public int GetAvaliableItemCountStore() {
-            if (lastGold != DaldeVelLoadSaveManager.Singleton.GetGold()) {
+            if (itemsToBuySection == null || lastGold != DaldeVelLoadSaveManager.Singleton.GetGold()) {
                 CheckItemsToBuy();
                 lastGold = DaldeVelLoadSaveManager.Singleton.GetGold();
             }

@@ -1,4 +1,6 @@
 using UnityEngine;
+using DaldeVel;
+using DaldeVel.Manager;
 
 
 public class LoginButtonBehaviour : MonoBehaviour 
@@ -6,5 +8,7 @@ public class LoginButtonBehaviour : MonoBehaviour
 
 	void OnClick () 
     {
+		DaldeVelSagaManager.Singleton.CurrentState.LoginWithFacebook(null, message =>
+			DaldeVelPopupManager.Singleton.ShowAlertPopup("popup.error.title".Localize(), message, "popup.error.button".Localize(), gameObject => { return; }));
 	}
 }

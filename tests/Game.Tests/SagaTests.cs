@@ -161,23 +161,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoginFailsOffline()
+        public void LoginButtonFailsOfflineThenLogsIn()
         {
-            LoadingViewControlBehaviour view = LoadingView();
-            Login();
+            // The scene's login button, clicked with no Facebook account: offline, the failure shown.
+            Transform root = PopupRoot().transform;
+            LoadingViewControlBehaviour view = DaldeVelPopupManager.Singleton.LoadingInstance;
+            var button = new GameObject("Login").AddComponent<LoginButtonBehaviour>();
+            button.SendMessage("OnClick");
+            EngineLoop.RunFrames(2);
             Assert.IsType<DaldeVelSagaOfflineState>(Saga.CurrentState);
-            Assert.Equal(new[] { "Nie udało się połączyć z Facebookiem." }, fails);
+            Assert.Equal(("Błąd", "Nie udało się połączyć z Facebookiem."), (Text(root.GetChild(0), "Title"), Text(root.GetChild(0), "Text/Label")));
             Assert.False(view.gameObject.activeSelf);
 
             // A session that gives no profile: after the tries, offline with the last error.
             Saga.CurrentState.StateMachine.ChangeState(new DaldeVelSagaLoadingFacebookUserDataState(() => successes++, fails.Add));
             Assert.IsType<DaldeVelSagaOfflineState>(Saga.CurrentState);
-            Assert.Equal("Not logged in", fails[1]);
+            Assert.Equal(new[] { "Not logged in" }, fails);
             Assert.Equal(3, Debug.Logged.FindAll(l => l == "BHFacebook user: not logged in").Count);
-            Assert.Equal(2, fails.Count);
             Assert.Equal(0, successes);
             Assert.False(view.gameObject.activeSelf);
             Assert.False(Saga.CurrentUser.IsOnline);
+
+            // With an account, the click logs the player in.
+            BHFacebook.Singleton.TestUser = new BHFacebookUser { Id = "7", Name = "Ala Kot", Score = 205 };
+            button.SendMessage("OnClick");
+            EngineLoop.RunFrames(2);
+            Assert.IsType<DaldeVelSagaFacebookState>(Saga.CurrentState);
+            Assert.Equal("Ala", Saga.CurrentUser.FirstName);
         }
 
         [Theory]

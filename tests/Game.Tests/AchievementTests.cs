@@ -47,6 +47,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AchievementEventWithoutData()
+        {
+            var a = AchievementSystem.Singleton;
+            a.AllAchievements["levels/any"] = AchievementFactory.MakeAchievement(H("{'id':'levels/any','type':'count','action':'FinishLevel','total':2}"));
+            a.SendEvent(AchievementActionType.FinishLevel);
+            Assert.Equal(1, Current(a, "levels/any"));
+        }
+
+        [Fact]
         public void AchievementRestartLevelAndStaleSave()
         {
             var a = AchievementSystem.Singleton;

@@ -59,7 +59,7 @@ namespace Game.Tests
             lockSprite.gameObject.AddComponent<AlertViewLock>();
             var anim = Make<LockAnimationController>("LockAnim");
             anim.animationFrequencyTime = 1e-6f;
-            Make<UISprite>("Sprite", anim.transform);
+            Transform lockPart = Make<UISprite>("Sprite", anim.transform).transform;
 
             var moved = Make<RepositionComponent>("Reposition");
             moved.transform.position = new Vector3(5, 5);
@@ -75,6 +75,7 @@ namespace Game.Tests
             cheats.AddComponent<CheatsEditorBehaviour>();
 
             EngineLoop.RunFrame();
+            anim.animationFrequencyTime = 1e9f;
             Assert.Equal(0f, fade.color.a);
             Assert.False(bomb.gameObject.activeSelf);
             Assert.False(lockSprite.enabled);
@@ -89,10 +90,12 @@ namespace Game.Tests
             EngineLoop.RunFrames(14);
             Near(.5f, fade.color.a);
             Assert.True(lockSprite.enabled);
+            Assert.NotEqual(Quaternion.identity, lockPart.localRotation);
             Assert.Equal((true, false), (bomb.gameObject.activeSelf, bomb.rightPositionHolder.activeSelf));
             bomb.SetRightPosition(true);
             EngineLoop.RunFrames(20);
             Assert.Equal((1f, true), (fade.color.a, bomb.rightPositionHolder.activeSelf));
+            Assert.Equal(Quaternion.identity, lockPart.localRotation);
             NoErrors();
         }
 

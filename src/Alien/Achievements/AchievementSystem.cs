@@ -138,10 +138,14 @@ namespace Alien.Achievements
         }
 
 		/// <summary>
-		/// Data may be null; the constraints shown then fail, so only constraint-free achievements
-		/// can progress.
+		/// Data may be null; it is taken as an empty table, so the constraints then fail and only
+		/// constraint-free achievements can progress.
 		/// </summary>
 		public void SendEvent(AchievementActionType action, Hashtable data = null){
+			if(data == null)
+			{
+				data = new Hashtable();
+			}
 			foreach(AbstractAchievement ach in allAchievements.Values)
 			{
 				var reached = ach.SendEvent(action, data);

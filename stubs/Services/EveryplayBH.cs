@@ -1,5 +1,6 @@
 // Stands in for the Everyplay gameplay-recording plugin: nothing is recorded here, so there is no
-// video unless a test set TestHasVideo; replays are counted and logged.
+// video unless a test set TestHasVideo, and then a texture stands for its thumbnail; replays are
+// counted and logged.
 using System;
 using UnityEngine;
 
@@ -18,8 +19,8 @@ public class EveryplayBH
 
     public void ShowThumbmail(Action<Texture> callback)
     {
-        // No recording, so no thumbnail texture.
-        callback(null);
+        // The last recording's thumbnail, when there is one.
+        callback(TestHasVideo ? new Texture2D { name = "Everyplay thumbnail" } : null);
     }
 
     public void playLastRecord()

@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: assets (TextAsset, Texture, AudioClip, Mesh), WWW and the built-in components.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,20 +10,8 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        // The size comes from the PNG header; nothing is decoded.
-        internal Texture2D(byte[] png) : this(BigEndian(png, 16), BigEndian(png, 20)) { }
-
-        static int BigEndian(byte[] b, int i) { return b.Length < i + 4 ? 0 : b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
-    }
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
 
     public class AudioClip : Object
     {
@@ -41,8 +28,6 @@ namespace UnityEngine
     {
         readonly byte[] bytes;
         public string error { get; }
-        public bool isDone { get { return true; } }
-        public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
         {
@@ -53,7 +38,7 @@ namespace UnityEngine
 
         public Texture2D texture
         {
-            get { return bytes != null && bytes.Length > 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G' ? new Texture2D(bytes) : null; }
+            get { return bytes != null && bytes.Length > 3 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G' ? new Texture2D() : null; }
         }
     }
 

@@ -128,7 +128,7 @@ namespace UnityEngine
             string file = Path.Combine(Application.dataPath, "Resources", path);
             foreach (string ext in new[] { ".json", ".txt" })
                 if (File.Exists(file + ext)) return new TextAsset(File.ReadAllText(file + ext)) { name = Path.GetFileName(path) };
-            if (File.Exists(file + ".png")) return new Texture2D(File.ReadAllBytes(file + ".png")) { name = Path.GetFileName(path) };
+            if (File.Exists(file + ".png")) return new Texture2D { name = Path.GetFileName(path) };
             return null;
         }
     }
@@ -177,8 +177,10 @@ namespace UnityEngine
 
     public sealed class LocalUser
     {
-        // There is no Game Center here: authentication always fails.
-        public void Authenticate(Action<bool> callback) { callback(false); }
+        // There is no Game Center here: authentication fails unless a test's own call granted it.
+        public bool TestAuthenticated;
+
+        public void Authenticate(Action<bool> callback) { callback(TestAuthenticated); }
     }
 
     public static class Social

@@ -9,25 +9,25 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        static MethodInfo Find(Type type, string name, bool oneArg)
+        static MethodInfo Find(Type type, string name)
         {
-            if (methods.TryGetValue((type, name, oneArg), out MethodInfo m)) return m;
+            if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
             for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (x.Name == name && x.GetParameters().Length == (oneArg ? 1 : 0)) { m = x; break; }
-            return methods[(type, name, oneArg)] = m;
+                    if (x.Name == name && x.GetParameters().Length == 0) { m = x; break; }
+            return methods[(type, name)] = m;
         }
 
         // Calls a message on one behaviour as Unity does: by name, public or not; an IEnumerator result runs as a coroutine.
-        internal static bool Call(MonoBehaviour b, string name, object value, bool hasValue)
+        internal static bool Call(MonoBehaviour b, string name)
         {
-            MethodInfo m = (hasValue ? Find(b.GetType(), name, true) : null) ?? Find(b.GetType(), name, false);
+            MethodInfo m = Find(b.GetType(), name);
             if (m == null) return false;
             try
             {
-                object result = m.Invoke(b, m.GetParameters().Length == 1 ? new[] { value } : null);
+                object result = m.Invoke(b, null);
                 if (result is IEnumerator routine) b.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
@@ -120,7 +120,7 @@ namespace UnityEngine
         static void Each(List<MonoBehaviour> list, string message)
         {
             foreach (MonoBehaviour b in list)
-                if (b && b.started && b.enabled && b.gameObject.activeInHierarchy) MonoBehaviour.Call(b, message, null, false);
+                if (b && b.started && b.enabled && b.gameObject.activeInHierarchy) MonoBehaviour.Call(b, message);
         }
 
         public static void RunFrame()
@@ -131,7 +131,7 @@ namespace UnityEngine
             Input.NextFrame();
             List<MonoBehaviour> live = Live();
             foreach (MonoBehaviour b in live)
-                if (b && !b.started && b.awoken && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; MonoBehaviour.Call(b, "Start", null, false); }
+                if (b && !b.started && b.awoken && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; MonoBehaviour.Call(b, "Start"); }
             Each(live, "Update");
             foreach (Coroutine c in coroutines.ToArray())
             {
@@ -178,21 +178,10 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is MonoBehaviour b && b.awoken) MonoBehaviour.Call(b, "OnDestroy", null, false);
+                if (c is MonoBehaviour b && b.awoken) MonoBehaviour.Call(b, "OnDestroy");
                 c.gameObject.components.Remove(c);
             }
             o.destroyed = true;
-        }
-
-        // Sends OnApplicationPause(paused) to every active behaviour, as the engine does when the app goes to the background.
-        public static void ApplicationPause(bool paused) { SendAll("OnApplicationPause", paused); }
-
-        // Sends OnApplicationFocus(focused) to every active behaviour.
-        public static void ApplicationFocus(bool focused) { SendAll("OnApplicationFocus", focused); }
-
-        static void SendAll(string message, bool value)
-        {
-            foreach (MonoBehaviour b in Live()) if (b) MonoBehaviour.Call(b, message, value, true);
         }
 
         public static void Reset()
@@ -205,6 +194,7 @@ namespace UnityEngine
             levelToLoad = null;
             Resources.prefabs.Clear();
             Input.Clear();
+            Social.localUser.TestAuthenticated = false;
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
             Application.loadedLevelName = "";

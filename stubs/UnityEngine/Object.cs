@@ -107,7 +107,6 @@ namespace UnityEngine
         public bool activeSelf = true;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -139,7 +138,7 @@ namespace UnityEngine
         {
             if (!activeInHierarchy) return;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour b && !b.awoken) { b.awoken = true; MonoBehaviour.Call(b, "Awake", null, false); }
+                if (c is MonoBehaviour b && !b.awoken) { b.awoken = true; MonoBehaviour.Call(b, "Awake"); }
             foreach (Transform t in transform.children.ToArray()) t.gameObject.AwakeTree();
         }
 
@@ -147,7 +146,7 @@ namespace UnityEngine
         {
             c.owner = this;
             components.Add(c);
-            if (awake && c is MonoBehaviour b && activeInHierarchy) { b.awoken = true; MonoBehaviour.Call(b, "Awake", null, false); }
+            if (awake && c is MonoBehaviour b && activeInHierarchy) { b.awoken = true; MonoBehaviour.Call(b, "Awake"); }
             return c;
         }
 
@@ -180,22 +179,18 @@ namespace UnityEngine
             foreach (Transform child in transform.children) child.gameObject.Collect(found, includeInactive);
         }
 
-        public void SendMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, false); }
-        public void SendMessage(string methodName, object value) { Send(methodName, value, true, SendMessageOptions.RequireReceiver, false); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, false); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, false); }
-        public void BroadcastMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, true); }
-        public void BroadcastMessage(string methodName, object parameter) { Send(methodName, parameter, true, SendMessageOptions.RequireReceiver, true); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, true); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, parameter, true, options, true); }
+        public void SendMessage(string methodName) { Send(methodName, SendMessageOptions.RequireReceiver, false); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, options, false); }
+        public void BroadcastMessage(string methodName) { Send(methodName, SendMessageOptions.RequireReceiver, true); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, options, true); }
 
-        void Send(string methodName, object value, bool hasValue, SendMessageOptions options, bool children)
+        void Send(string methodName, SendMessageOptions options, bool children)
         {
             var targets = new List<MonoBehaviour>();
             if (children) Collect(targets, false);
             else if (activeInHierarchy) foreach (Component c in components) if (c is MonoBehaviour b) targets.Add(b);
             bool received = false;
-            foreach (MonoBehaviour b in targets) received |= MonoBehaviour.Call(b, methodName, value, hasValue);
+            foreach (MonoBehaviour b in targets) received |= MonoBehaviour.Call(b, methodName);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -211,9 +206,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
         public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { owner.BroadcastMessage(methodName, options); }
 

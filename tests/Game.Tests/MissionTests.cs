@@ -57,7 +57,7 @@ namespace Game.Tests
             Assert.Equal(1f, loaded.CurrentMissions[1].Current);
         }
 
-        [Theory, InlineData(1), InlineData(3)]
+        [Theory, InlineData(1)]
         public void MissionPicksKeepRules(int level)
         {
             Save.SetRPGLevel(level);

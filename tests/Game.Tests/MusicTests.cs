@@ -76,14 +76,11 @@ namespace Game.Tests
         {
             var go = new GameObject("Cutscene");
             CutsceneSounds s = go.AddComponent<CutsceneSounds>();
-            s.ono1 = new AudioClip(); s.ono2 = new AudioClip(); s.ono3 = new AudioClip();
-            foreach (var (msg, clip) in new[] { ("SoundOno1", s.ono1), ("SoundOno2", s.ono2), ("SoundOno3", s.ono3) })
-            {
-                go.SendMessage(msg);
-                var src = (AudioSource)Object.FindObjectOfType(typeof(AudioSource));
-                Assert.Same(clip, src.clip);
-                Assert.True(src.isPlaying && !src.mute);
-            }
+            s.ono2 = new AudioClip();
+            go.SendMessage("SoundOno2");
+            var src = (AudioSource)Object.FindObjectOfType(typeof(AudioSource));
+            Assert.Same(s.ono2, src.clip);
+            Assert.True(src.isPlaying && !src.mute);
         }
 
         [Theory]

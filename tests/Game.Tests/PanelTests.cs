@@ -81,6 +81,7 @@ namespace Game.Tests
             EveryplayBH.Singleton.TestHasVideo = video;
             var panel = Play<EndPanelBehaviour>(null, "Content/Info/Video/Video", "Content/Info/Artwork");
             Assert.NotEqual(video, Node(panel.gameObject, "Content/Info/Artwork").activeSelf);
+            Assert.Equal(video, (bool)Node(panel.gameObject, "Content/Info/Video/Video").GetComponent<UITexture>().mainTexture);
             // Replays are 1.5 s apart.
             panel.SendMessage("PlayVideoButtonClick");
             Click(panel, "PlayVideoButtonClick", false);

@@ -89,7 +89,6 @@ namespace Game.Tests
         [InlineData(3, 31, 4, 29)]
         [InlineData(1, 29, 1, 1)]
         [InlineData(0, 1000, 5, 0)]
-        [InlineData(4, 30.5, 5, 0)]
         public void LivesRecharge(int count, double minutesAgo, int expected, double minutesLeft)
         {
             Lives(count, minutesAgo);

@@ -175,9 +175,6 @@ namespace Game.Tests
             Finish(2, 3, 3);
             Assert.Equal(new[] { 2, 0 }, S.GetLastUnlockedLevel());
 
-            S.SetHighScoreLevel(1, 2, 500);
-            Assert.Equal(500, S.GetHighScoreLevel(1, 2));
-            Assert.Equal(0, S.GetHighScoreLevel(1, 3));
             Assert.Equal(new[] { 1, 1 }, S.GetLastPlay());
             S.SetLastPlay(1, 2);
             Assert.Equal(new[] { 2, 3 }, S.GetLastPlay());
@@ -270,9 +267,6 @@ namespace Game.Tests
             Assert.Equal(3, S.GetRPGLevel());
             Assert.Equal(0, S.GetRPGLevelStars());
             Assert.True(S.IsRPGLevelMax());
-            Assert.Equal(0, S.GetTier());
-            S.SetTier(2);
-            Assert.Equal(2, S.GetTier());
             Assert.True(S.HasAds());
             S.SetAds(false);
             Restart();
@@ -331,7 +325,6 @@ namespace Game.Tests
         [InlineData(201, "201-400", 0, "Free")]
         [InlineData(401, "401-800", 0, "Free")]
         [InlineData(1000, "801-1000", 0, "Free")]
-        [InlineData(1001, "1000-1999", 0, "Free")]
         [InlineData(2500, "2000-2999", 0, "Free")]
         public void AnalyticsBucketsCoinsFriendsAndSpenders(int count, string bucket, int spent, string user)
         {

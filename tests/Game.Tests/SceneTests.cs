@@ -227,7 +227,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SceneGameCenterFailsAndBannerHides()
+        public void SceneGameCenterReportsWhenSignedInAndBannerHides()
         {
             Make<ActiveGameCenterButtonBehaviour>("GameCenter").SendMessage("OnClick");
             Assert.Contains("GameCenter Star Status: False", Debug.Logged);
@@ -242,6 +242,10 @@ namespace Game.Tests
             p.Achievement = AchievementSystem.Singleton.AllAchievements["stars/total30"];
             panel.SendMessage("ActiveGameCenterClick");
             Assert.Empty(BHFacebook.Singleton.Feeds);
+            // Signed in, the click reports the achievement.
+            Social.localUser.TestAuthenticated = true;
+            panel.SendMessage("ActiveGameCenterClick");
+            Assert.Equal(new[] { "achievement:stars_30" }, BHFacebook.Singleton.Feeds);
             Make<HideBanner>("Banner");
             EngineLoop.RunFrame();
             Assert.True(BHAds.Singleton.BannerHidden);

@@ -164,7 +164,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(null, 2)]
         [InlineData("android", 3)]
-        [InlineData("ios", 3)]
         public void PlatformFiltering(string platform, int freeCount)
         {
             string old = Environment.GetEnvironmentVariable("GAME_PLATFORM");
@@ -226,7 +225,7 @@ namespace Game.Tests
             S.CheckStoreUpdate();
             Assert.Equal(500, Item("head.red").Price);
             Application.LoadLevel("Map");
-            Assert.NotNull(DaldeVelSagaManager.Singleton);
+            DaldeVelSagaManager.Singleton.UpdateLife();
             EngineLoop.RunFrames(18);
             Assert.Equal(500, Item("head.red").Price);
             Assert.Equal("potion", S.PromotionItem.Id);

@@ -111,6 +111,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MissionPickWithoutCandidateKeepsSlots()
+        {
+            // Only the active groups left in the catalogue: no mission passes the filter.
+            var ms = Set("distance/total", "jump/count");
+            ms.AllMissions.RemoveAll(m => m.GroupID != "distance" && m.GroupID != "jump");
+            ms.Reset();
+            Assert.Equal(new[] { "distance/total", "jump/count" }, ms.CurrentMissions.Select(m => m.Id));
+            var kept = ms.CurrentMissions[1];
+            Assert.Same(kept, ms.ChangeMission(kept));
+        }
+
+        [Fact]
         public void MissionHeadFactor()
         {
             var ms = Set("distance/total", "jump/count", "score/friends");

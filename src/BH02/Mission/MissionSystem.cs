@@ -281,8 +281,13 @@ namespace BH02.Mission
             {
                 lastMission = currentMissions[index];
             }
+			var nextMission = GetNextMission (lastMission);
+			// With no candidate the slot keeps its mission, or stays empty.
+			if (nextMission == null) {
+				return;
+			}
 			// The slot holds the clone, not the catalogue entry itself.
-			var newMission = (AbstractMission)GetNextMission (lastMission).Clone ();
+			var newMission = (AbstractMission)nextMission.Clone ();
 			// A mission counts as seen as soon as it is picked.
 			MarkMission (newMission);
             if (currentMissions.Count > index)
@@ -472,12 +477,15 @@ namespace BH02.Mission
 		}
 
 		/// <summary>
-		/// Picks by star weight from a non-empty list. The roll r is in [0, total) and the first
+		/// Picks by star weight, or null from an empty list. The roll r is in [0, total) and the first
 		/// mission whose running star sum exceeds r wins, e.g. stars 1 and 2: roll 0 picks the
 		/// first, rolls 1 and 2 the second. With zero total stars the first is returned.
 		/// </summary>
 		private AbstractMission SelectNextMission (List<AbstractMission> missions)
 		{			
+			if (missions.Count == 0) {
+				return null;
+			}
 			int powerLevels = 0;
 			foreach (AbstractMission mission in missions) {
 				

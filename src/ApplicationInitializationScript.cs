@@ -38,6 +38,7 @@ public class ApplicationInitializationScript : MonoBehaviour
             WWW www = new WWW("file://" + file.FullName);
             yield return www;
             var tex = www.texture;
+            www.Dispose();
             if (tex != null)
             {
                 splash.GetComponent<UITexture>().mainTexture = tex;

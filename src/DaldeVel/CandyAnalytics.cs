@@ -38,9 +38,8 @@ namespace DaldeVel
             // Writes a default of 0 the first time, so the read below always finds the key.
             if(!DaldeVelLoadSaveManager.Singleton.Contains("MaxFacebookFriendsPLaying",true))
             { DaldeVelLoadSaveManager.Singleton.SetElement<int>("MaxFacebookFriendsPLaying", 0, true); }
-            // Reports "-1" when isSessionValid returns true; otherwise the stored count is
-            // bucketed.
-            parameters.Add("Facebook", BHFacebook.Singleton.isSessionValid() ? "-1" : getValue(DaldeVelLoadSaveManager.Singleton.GetElement<int>("MaxFacebookFriendsPLaying",true)));
+            // Reports "-1" without a valid session; otherwise the stored count is bucketed.
+            parameters.Add("Facebook", BHFacebook.Singleton.isSessionValid() ? getValue(DaldeVelLoadSaveManager.Singleton.GetElement<int>("MaxFacebookFriendsPLaying",true)) : "-1");
             parameters.Add("CurrentScreen", Application.loadedLevelName);
             parameters.Add("UserType", this.getSpenderType());
 

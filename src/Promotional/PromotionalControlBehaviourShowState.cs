@@ -33,10 +33,10 @@ namespace Promotional
 				Entity.StartCoroutine(Show());
 
 				
-				// Remembers when the promotion was shown. CheckDisplay shows the popup
-				// automatically only when no time is stored or the stored time equals the sale
-				// start.
-				DaldeVelLoadSaveManager.Singleton.SetTempElement<DateTime>("promotion.starttime",DateTime.Now);
+				// Remembers the start of the sale shown. CheckDisplay shows the popup
+				// automatically only when no start is stored or the stored start differs from the
+				// sale's, so each sale opens it once.
+				DaldeVelLoadSaveManager.Singleton.SetTempElement<DateTime>("promotion.starttime",CurrentPromotional.Sale.StartTime);
 			}	
 		}
 
@@ -50,9 +50,8 @@ namespace Promotional
 			else
 			{
 				TimeSpan timeRemain = endTime - DateTime.UtcNow;
-				// Hours are shown here, but the first frame of Show displays only minutes and
-				// seconds.
-				Entity.TimeRemainLabel.text = string.Format("{0:00}:{1:00}:{2:00}",timeRemain.Hours, timeRemain.Minutes, timeRemain.Seconds);
+				// Whole hours, days included.
+				Entity.TimeRemainLabel.text = string.Format("{0:00}:{1:00}:{2:00}",(int)timeRemain.TotalHours, timeRemain.Minutes, timeRemain.Seconds);
 			}
 		}
 
@@ -66,7 +65,7 @@ namespace Promotional
 			
 			// The popup opens automatically only for players above level 1.
 			if(!DaldeVelLoadSaveManager.Singleton.ContainsTemp("promotion.starttime") || 
-				DaldeVelLoadSaveManager.Singleton.GetTempElement<DateTime>("promotion.starttime") == CurrentPromotional.Sale.StartTime)
+				DaldeVelLoadSaveManager.Singleton.GetTempElement<DateTime>("promotion.starttime") != CurrentPromotional.Sale.StartTime)
 			{
 				// Mostra o button quando o player alcança um level superior ao 1
 				if(DaldeVelLoadSaveManager.Singleton.GetRPGLevel() >1)
@@ -87,7 +86,7 @@ namespace Promotional
 		{
 			TimeSpan timeRemain = endTime - DateTime.UtcNow;
 			
-			Entity.TimeRemainLabel.text = string.Format("{0:00}:{1:00}",timeRemain.Minutes, timeRemain.Seconds);
+			Entity.TimeRemainLabel.text = string.Format("{0:00}:{1:00}:{2:00}",(int)timeRemain.TotalHours, timeRemain.Minutes, timeRemain.Seconds);
 			Entity.transform.localScale = Vector3.one * 0.1f;
 			Entity.Button.active = true;
 			TweenScale.Begin(Entity.gameObject, 0.3f,Vector3.one * 1.3f);

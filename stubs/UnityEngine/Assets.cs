@@ -24,9 +24,9 @@ namespace UnityEngine
     }
 
     // Every address but file:// fails: there is no network here. The answer is there at once.
-    public class WWW
+    public class WWW : IDisposable
     {
-        readonly byte[] bytes;
+        byte[] bytes;
         public string error { get; }
 
         public WWW(string url)
@@ -40,6 +40,8 @@ namespace UnityEngine
         {
             get { return bytes != null && bytes.Length > 3 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G' ? new Texture2D() : null; }
         }
+
+        public void Dispose() { bytes = null; }
     }
 
     public class AudioSource : Behaviour

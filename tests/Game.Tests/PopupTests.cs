@@ -103,8 +103,8 @@ namespace Game.Tests
             EngineLoop.RunFrames(20);
             Assert.IsType<PromotionalControlBehaviourIdleState>(sale.FSM.CurrentState);
             Assert.False(sale.Button.activeSelf);
-            // Back for a sale ending in 1:02:03.9, without opening its popup again.
-            (s.StartTime, s.Duration) = (DateTime.UtcNow.AddMinutes(-1), 1 + 3723.9f / 60);
+            // The same sale back, ending in 1:02:03.9, without opening its popup again.
+            s.Duration = (float)(DateTime.UtcNow - s.StartTime).TotalMinutes + 3723.9f / 60;
             EngineLoop.RunFrames(2);
             Assert.Equal(("01:02:03", 2), (sale.TimeRemainLabel.text, root.childCount));
         }

@@ -295,7 +295,7 @@ namespace Game.Tests
             var e = BHAnalytics.Singleton.Events.Single();
             Assert.Equal(("E", true, "v"), (e.Name, e.Timed, e.Parameters["k"]));
             var p = e.Parameters;
-            Assert.Equal(("0", "1", "0", "Saga", "Free", "0"), (p["CoinAmount"], p["LastLevelUnlocked"], p["Facebook"], p["CurrentScreen"], p["UserType"], p["DayIntallGap"]));
+            Assert.Equal(("0", "1", "-1", "Saga", "Free", "0"), (p["CoinAmount"], p["LastLevelUnlocked"], p["Facebook"], p["CurrentScreen"], p["UserType"], p["DayIntallGap"]));
 
             S.SetElement("powerup.consumable.bomb", 2);
             S.SetElement("powerup.upgradable.timemachine", 3);
@@ -304,7 +304,7 @@ namespace Game.Tests
             BHFacebook.Singleton.TestUser = new BHFacebookUser { Id = "1", Name = "A" };
             BHFacebook.Singleton.Login(() => { }, _ => { });
             p = Log();
-            Assert.Equal(("-1", "7", "1"), (p["Facebook"], p["LastLevelUnlocked"], p["DayIntallGap"]));
+            Assert.Equal(("0", "7", "1"), (p["Facebook"], p["LastLevelUnlocked"], p["DayIntallGap"]));
             Hashtable u = p["Upgrades"].hashtableFromJson();
             Assert.Equal((2, 0, 3), (Convert.ToInt32(u["Bomb"]), Convert.ToInt32(u["Potions"]), Convert.ToInt32(u["TimeMachine"])));
 
@@ -331,6 +331,8 @@ namespace Game.Tests
             S.SetGold(count);
             S.SetElement("MaxFacebookFriendsPLaying", count);
             S.SetElement("SpentMoney", spent);
+            BHFacebook.Singleton.TestUser = new BHFacebookUser { Id = "1", Name = "A" };
+            BHFacebook.Singleton.Login(() => { }, _ => { });
             var p = Log();
             Assert.Equal((bucket, bucket, user), (p["CoinAmount"], p["Facebook"], p["UserType"]));
         }

@@ -231,7 +231,7 @@ namespace DaldeVel.Manager
         /// <param name="userName">User name.</param>
         public void ProfileDeleteUser(string userName)
         {
-            string tdata = "Einstein";
+            string tdata = string.Empty;
             if (this.Contains("profile.activeUserProfiles", false))
             {
                 tdata = GetElement<string>("profile.activeUserProfiles", false);

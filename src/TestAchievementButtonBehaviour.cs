@@ -13,13 +13,13 @@ public class TestAchievementButtonBehaviour : MonoBehaviour
 			()=>{
 				// Both outcomes are queued on the saga manager's Callbacks instead of running
 				// inside the permission callback.
-				DaldeVelSagaManager.Singleton.Callbacks.Add((Action) delegate
+				DaldeVelSagaManager.Singleton.Callbacks.Add(delegate
 				{	
 					DaldeVelSagaSocialFacade.FeedAchievement("attract_300_coin");
 				});
 			}, 
 			(String message)=>{
-				DaldeVelSagaManager.Singleton.Callbacks.Add((Action) delegate
+				DaldeVelSagaManager.Singleton.Callbacks.Add(delegate
 				{
 					Debug.Log("Facebook Grant Permissions Error: "+message);
 				});

@@ -167,7 +167,7 @@ using System;
 				UISprite button1BGSprite = button1.transform.Find("Background").GetComponent<UISprite>();
 				(button1.collider as BoxCollider).size = new Vector3(button1BGSprite.width,button1BGSprite.height,0f);
 
-				verticalSize += ((UISprite)button1.Find("Background").GetComponent<UISprite>()).height ;
+				verticalSize += button1.Find("Background").GetComponent<UISprite>().height ;
 				names.Add(button1);
 				// Only button 1 adds its height, because button 2 sits on the same row.
 				verticalSize += 10;

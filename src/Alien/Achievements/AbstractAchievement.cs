@@ -37,32 +37,32 @@ namespace Alien.Achievements
 			this.data = data;
 			this.constraints = new List<IAchievementConstraint>();
 			if (data.ContainsKey ("id")){
-				this.id = (String)data.GetElement<String> ("id");
+				this.id = data.GetElement<String> ("id");
 			}
 			if (data.ContainsKey ("action")){
 				// Enum.Parse throws if "action" does not name an AchievementActionType.
-				this.action = (AchievementActionType) Enum.Parse (typeof(AchievementActionType), (String)data.GetElement<String> ("action"));
+				this.action = (AchievementActionType) Enum.Parse (typeof(AchievementActionType), data.GetElement<String> ("action"));
 			}
 			if (data.ContainsKey ("texture")){
-				this.texture = (String)data.GetElement<String> ("texture");
+				this.texture = data.GetElement<String> ("texture");
 			}
 			if (data.ContainsKey ("description")){
-				this.description = (String)data.GetElement<String> ("description");
+				this.description = data.GetElement<String> ("description");
 			}
 			if (data.ContainsKey ("samelevel")){
-				this.isOnTheSameLevel = (Boolean)data.GetElement<Boolean> ("samelevel");
+				this.isOnTheSameLevel = data.GetElement<Boolean> ("samelevel");
 			}
 			if (data.ContainsKey ("complete")){
-				this.isComplete = (Boolean)data.GetElement<Boolean> ("complete");
+				this.isComplete = data.GetElement<Boolean> ("complete");
 			}
 			if (data.ContainsKey ("external_id")){
-				this.externalID = (String)data.GetElement<String> ("external_id");
+				this.externalID = data.GetElement<String> ("external_id");
 			} 
 			ArrayList constraints = new ArrayList();
 			if (data.ContainsKey ("constraints")) {
 				// Each constraint entry must be a Hashtable; an unknown constraint type makes the
 				// factory throw or return null.
-				constraints = (ArrayList)data.GetElement<ArrayList> ("constraints");
+				constraints = data.GetElement<ArrayList> ("constraints");
 			}
 			foreach(Hashtable constraint in constraints){
 				this.constraints.Add(AchievementFactory.MakeConstraint(constraint));

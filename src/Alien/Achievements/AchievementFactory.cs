@@ -14,7 +14,7 @@ namespace Alien.Achievements
 		/// </summary>
 		public static AbstractAchievement MakeAchievement (Hashtable data)
 		{
-			var type = (String)data.GetElement<String> ("type");
+			var type = data.GetElement<String> ("type");
 			AbstractAchievement ach = null;
 			switch (type) {
 			case "progress":
@@ -34,7 +34,7 @@ namespace Alien.Achievements
 		{
 			// Enum.Parse throws on an unknown type name; a known name with no case here returns
 			// null.
-			AchievementConstraintType type = (AchievementConstraintType) Enum.Parse (typeof(AchievementConstraintType),(String)data.GetElement<String> ("type"));
+			AchievementConstraintType type = (AchievementConstraintType) Enum.Parse (typeof(AchievementConstraintType),data.GetElement<String> ("type"));
 			IAchievementConstraint constraint = null;
 			switch (type) {
 			case AchievementConstraintType.Stars:

@@ -124,7 +124,7 @@ namespace Alien.Achievements
 			
             if (DaldeVelLoadSaveManager.Singleton.Contains("currentAchievements", true)) {
                 string achievementsObject = DaldeVelLoadSaveManager.Singleton.GetElement<string>("currentAchievements", true);
-				ArrayList currentAchievements = (ArrayList) DaldeVel.JSONParser.MiniJsonExtensions.arrayListFromJson(achievementsObject);
+				ArrayList currentAchievements = DaldeVel.JSONParser.MiniJsonExtensions.arrayListFromJson(achievementsObject);
 				foreach (Hashtable achGroup in currentAchievements) {	
 					var ach = AchievementFactory.MakeAchievement(achGroup);
 					// Saved entries are kept only if their id still exists in the definitions and

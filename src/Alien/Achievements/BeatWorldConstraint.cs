@@ -12,7 +12,7 @@ namespace Alien.Achievements
 		
 		public BeatWorldConstraint (Hashtable data)
 		{
-			this.world = (Int32)data.GetElement<Int32> ("value");
+			this.world = data.GetElement<Int32> ("value");
 		}
 		
 		public Boolean Check (Hashtable data)
@@ -20,8 +20,8 @@ namespace Alien.Achievements
 			// A null table or a missing "world" or "lastLevel" key fails the check.
 			if (data != null) {
 				if (data.ContainsKey ("world") && data.ContainsKey ("lastLevel")) {
-					int w = (Int32)data.GetElement<Int32> ("world");
-					bool lastLevel = (Boolean)data.GetElement<Boolean> ("lastLevel");
+					int w = data.GetElement<Int32> ("world");
+					bool lastLevel = data.GetElement<Boolean> ("lastLevel");
 					return w == this.world && lastLevel;
 				}
 			}

@@ -16,10 +16,10 @@ namespace Alien.Achievements
 		public CountElementAchievement(Hashtable data): base(data)
 		{
 			if (data.ContainsKey ("current")){
-				this.current = (Int32)data.GetElement<Int32> ("current");
+				this.current = data.GetElement<Int32> ("current");
 			}
 			if (data.ContainsKey ("total")){
-				this.total = (Int32)data.GetElement<Int32> ("total");
+				this.total = data.GetElement<Int32> ("total");
 			}
 		}
 

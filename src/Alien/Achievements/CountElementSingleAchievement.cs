@@ -20,10 +20,10 @@ namespace Alien.Achievements
 			// is still written out by ToHashtable.
 			this.current = 0;
 			if (data.ContainsKey ("countType")){
-				this.countType = (String)data.GetElement<String> ("countType");
+				this.countType = data.GetElement<String> ("countType");
 			}
 			if (data.ContainsKey ("total")){
-				this.total = (Int32)data.GetElement<Int32> ("total");
+				this.total = data.GetElement<Int32> ("total");
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace Alien.Achievements
 			// Events without the countType key leave the state unchanged, but still report
 			// completion.
 			if (data.ContainsKey (this.countType)) {
-				this.current = (Int32)data.GetElement<Int32> (this.countType);
+				this.current = data.GetElement<Int32> (this.countType);
 				AchievementSystem.Singleton.Changed = true;
 				if (this.current >= this.total) {
 					this.current = this.total;

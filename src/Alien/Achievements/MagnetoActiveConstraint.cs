@@ -16,7 +16,7 @@ namespace Alien.Achievements
 		{
 			if (data != null) {
 				if (data.ContainsKey ("magneto")) {
-					Boolean magneto = (Boolean)data.GetElement<Boolean> ("magneto");
+					Boolean magneto = data.GetElement<Boolean> ("magneto");
 					return magneto;
 				}
 			}

@@ -18,13 +18,13 @@ namespace Alien.Achievements
 		public ProgressAchievement(Hashtable data): base(data)
 		{
 			if (data.ContainsKey ("current")){
-				this.current = (Single)data.GetElement<Single> ("current");
+				this.current = data.GetElement<Single> ("current");
 			}
 			if (data.ContainsKey ("total")){
-				this.total = (Single)data.GetElement<Single> ("total");
+				this.total = data.GetElement<Single> ("total");
 			}
 			if (data.ContainsKey ("progressType")){
-				this.progressType = (String)data.GetElement<String> ("progressType");
+				this.progressType = data.GetElement<String> ("progressType");
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace Alien.Achievements
 			// Throws a NullReferenceException if the data file set no progressType.
 			String type = this.progressType.ToString ();
 			if (data.ContainsKey (type)) {
-				this.current += (Single)data.GetElement<Single> (type);
+				this.current += data.GetElement<Single> (type);
 				AchievementSystem.Singleton.Changed = true;
 				// For example, with total 100, current 95 and an event adding 10, current is
 				// capped at 100 and the achievement completes.

@@ -12,14 +12,14 @@ namespace Alien.Achievements
 		
 		public Total3StarLevelsConstraint (Hashtable data)
 		{
-			this.levels = (Int32)data.GetElement<Int32> ("value");
+			this.levels = data.GetElement<Int32> ("value");
 		}
 
 		public Boolean Check (Hashtable data)
 		{
 			if (data != null) {
 				if (data.ContainsKey ("3stars")) {
-					Single totalBonus = (Single)data.GetElement<Single> ("3stars");
+					Single totalBonus = data.GetElement<Single> ("3stars");
 					return totalBonus >= this.levels;
 				}
 			}

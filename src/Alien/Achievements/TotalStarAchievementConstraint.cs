@@ -13,14 +13,14 @@ namespace Alien.Achievements
 		
 		public TotalStarAchievementConstraint (Hashtable data)
 		{
-			this.stars = (Int32)data.GetElement<Int32> ("value");
+			this.stars = data.GetElement<Int32> ("value");
 		}
 
 		public Boolean Check (Hashtable data)
 		{
 			if (data != null) {
 				if (data.ContainsKey ("totalStars")) {
-					Single totalBonus = (Single)data.GetElement<Single> ("totalStars");
+					Single totalBonus = data.GetElement<Single> ("totalStars");
 					return totalBonus >= this.stars;
 				}
 			}

@@ -407,7 +407,7 @@ namespace DaldeVel.Manager
         {
 			if (this.Contains("gold"))
 			{
-	            return (int)this.GetElement<int>("gold");
+	            return this.GetElement<int>("gold");
 			}
 
             this.SetElement("gold", 0);
@@ -427,7 +427,7 @@ namespace DaldeVel.Manager
         {
             if (Contains("buck"))
             {
-                return (int)GetElement<int>("buck");
+                return GetElement<int>("buck");
             }
             SetElement("buck", 0);
             return 0;
@@ -445,7 +445,7 @@ namespace DaldeVel.Manager
         {
 			if (Contains("music"))
 			{
-            	return (bool)this.GetElement<bool>("music");
+            	return this.GetElement<bool>("music");
 			}
 
             this.SetElement("music", true);
@@ -462,7 +462,7 @@ namespace DaldeVel.Manager
         {
 			if (Contains("sound"))
 			{
-            	return (bool)this.GetElement<bool>("sound");
+            	return this.GetElement<bool>("sound");
 			}
 
             this.SetElement("sound", true);

@@ -207,11 +207,11 @@ namespace DaldeVel.Manager {
         public void StartTransaction(DaldeVelStoreItem item, Action success, Action<string> fail) {
             switch (item.Currency) {
                 case("gold"):
-                    DaldeVelLoadSaveManager.Singleton.SetGold((int)(DaldeVelLoadSaveManager.Singleton.GetGold() - item.Price));
+                    DaldeVelLoadSaveManager.Singleton.SetGold(DaldeVelLoadSaveManager.Singleton.GetGold() - item.Price);
                     success();
                     break;
                 case("bucks"):
-                    DaldeVelLoadSaveManager.Singleton.SetBucks((int)(DaldeVelLoadSaveManager.Singleton.GetBucks() - item.Price));
+                    DaldeVelLoadSaveManager.Singleton.SetBucks(DaldeVelLoadSaveManager.Singleton.GetBucks() - item.Price);
                     success();
                     break;
                 case("iap"):

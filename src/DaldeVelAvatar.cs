@@ -31,8 +31,7 @@ public class DaldeVelAvatar {
     public string FirstName {
         get {
             if (name != null && Name.Contains(" ")) {
-                string firstName = name.Split(' ')[0];
-                return firstName;
+                return name.Split(' ')[0];
             } else {
                 return name;
             }

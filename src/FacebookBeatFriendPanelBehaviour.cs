@@ -116,8 +116,6 @@ public class FacebookBeatFriendPanelBehaviour : IWinPanel
 
     public IEnumerator PlayLaserAnimation()
     {
-        var startPosition = new Vector3(500, -320, 5);
-
         // Expects SetPicture to have already created the "Element" children.
         yield return StartCoroutine(PlayWeldAnimation(transform.Find("Content/Info/Me/Element/Avatar/Portrait").GetComponent<UITexture>()));
         yield return StartCoroutine(PlayWeldAnimation(transform.Find("Content/Info/Friend/Element/Avatar/Portrait").GetComponent<UITexture>()));

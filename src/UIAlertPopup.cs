@@ -160,10 +160,6 @@ using System;
 
 				button1Label.text = button1Text;
 
-				Transform button1BG = button1.Find("Background");
-				
-				Vector3 scaleFixer = button1BG.localScale;
-							
 				UISprite button1BGSprite = button1.transform.Find("Background").GetComponent<UISprite>();
 				(button1.collider as BoxCollider).size = new Vector3(button1BGSprite.width,button1BGSprite.height,0f);
 
@@ -185,10 +181,6 @@ using System;
 				UILabel button2Label = button2.Find("Label").GetComponent<UILabel>();
 				
 				button2Label.text = button2Text;
-				
-				Transform button2BG = button2.Find("Background");
-
-				Vector3 scaleFixer = button2BG.localScale;
 				
 				UISprite button2BGSprite = button2.transform.Find("Background").GetComponent<UISprite>();
 				(button2.collider as BoxCollider).size = new Vector3(button2BGSprite.width,button2BGSprite.height,0f);

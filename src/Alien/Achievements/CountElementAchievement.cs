@@ -25,9 +25,7 @@ namespace Alien.Achievements
 
 		public override string Description{
 			get{
-				string value = base.Description;
-				String final = value.Localize();
-				return final;
+				return base.Description.Localize();
 			}
 		}
 

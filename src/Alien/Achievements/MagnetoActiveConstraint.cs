@@ -16,8 +16,7 @@ namespace Alien.Achievements
 		{
 			if (data != null) {
 				if (data.ContainsKey ("magneto")) {
-					Boolean magneto = data.GetElement<Boolean> ("magneto");
-					return magneto;
+					return data.GetElement<Boolean> ("magneto");
 				}
 			}
 			return false;

@@ -30,8 +30,7 @@ namespace Alien.Achievements
 
 		public override string Description{
 			get{
-				String final = (base.Description).Localize();
-				return final;
+				return base.Description.Localize();
 			}
 		}
 

@@ -300,11 +300,6 @@ namespace BH02.Mission
 		
 		private AbstractMission GetNextMission (AbstractMission lastMission)
 		{
-			string lastGroupID = null;
-			if (lastMission != null) {
-				lastGroupID = lastMission.Id;
-			}
-
 			int currentLevel = DaldeVelLoadSaveManager.Singleton.GetRPGLevel ();
 			int missionTotalPowerLevel = DaldeVelConstantsManager.Singleton.GetElement<int> ("rpg", string.Format ("levels.{0}.missionSumStars", currentLevel));
 
@@ -332,9 +327,7 @@ namespace BH02.Mission
 			// Only the highest-scoring candidates come back.
 			var missions = SortAndFilterMissions (maxStars);
 
-			AbstractMission newMission = SelectNextMission (missions);
-
-			return newMission;
+			return SelectNextMission (missions);
 		}
 		
 		/// <summary>

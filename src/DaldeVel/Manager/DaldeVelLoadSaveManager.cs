@@ -880,14 +880,12 @@ namespace DaldeVel.Manager
         public TimeSpan GetRemainTime()
         {
             // Negative once the free spin is ready.
-            TimeSpan diffTimeRemaing = new DateTime(GetNextTimeFreeSpin()) - DateTime.Now;
-            return diffTimeRemaing;
+            return new DateTime(GetNextTimeFreeSpin()) - DateTime.Now;
         }
 
         public bool ShowDaily()
         {
-            bool result = CheckDailyAvailable();
-            return result;
+            return CheckDailyAvailable();
         }
 
         /// <summary>

@@ -138,8 +138,7 @@ namespace DaldeVel.Manager
             Action onDestroy = null
         )
         {
-            UIAlertPopup alertPopup = CurrentInstance.GetComponent<PopupControlBehaviour>().ShowAlertPopup(title, text, button1Text, button1Delegate, button2Text, button2Delegate, onDestroy);
-            return alertPopup;
+            return CurrentInstance.GetComponent<PopupControlBehaviour>().ShowAlertPopup(title, text, button1Text, button1Delegate, button2Text, button2Delegate, onDestroy);
         }
 
         public void ShowLifePopup(bool retry = false)

@@ -5,9 +5,9 @@ public class TutorialHand : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		UISprite bh = this.gameObject.GetComponent<UISprite>();
+		UISprite sprite = this.gameObject.GetComponent<UISprite>();
 		
-		bh.spriteName="Game/Tutorial/cursor";
+		sprite.spriteName="Game/Tutorial/cursor";
 
 	}
 }

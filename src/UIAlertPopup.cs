@@ -92,15 +92,15 @@ using System;
 			verticalSize += verticalPixel;
 			titleLabel.transform.localPosition = Vector3.zero + new Vector3(0, -verticalSize, -5);
 		
-			float fontSize = titleLabel.width;
+			float titleWidth = titleLabel.width;
 		
 			float sizeContraint = 380f;
 				
 			// Labels wider than 380 are shrunk proportionally. For example, a width of 760 gives
 			// scale 0.5 and halves both the width and the height.
-			if(fontSize > sizeContraint)
+			if(titleWidth > sizeContraint)
 			{
-				float scale = sizeContraint/fontSize;
+				float scale = sizeContraint/titleWidth;
 				titleLabel.height = (int) (scale*titleLabel.height);
 				titleLabel.width = (int) (scale*titleLabel.width);
 	

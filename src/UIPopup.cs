@@ -134,11 +134,11 @@ public class ImageInfo
 
 			// Width is worked out from relativeSize times scale. Above 380, the title scale is
 			// reduced to fit.
-			float fontSize = titleLabel.relativeSize.x * titleLabel.transform.localScale.x;
+			float titleWidth = titleLabel.relativeSize.x * titleLabel.transform.localScale.x;
 			float sizeContraint = 380;
 
-			if(fontSize > sizeContraint)
-			titleLabel.transform.localScale *= sizeContraint/fontSize;
+			if(titleWidth > sizeContraint)
+			titleLabel.transform.localScale *= sizeContraint/titleWidth;
 
 			verticalSize += verticalPixel/2;
 			verticalSize = verticalSize + titleLabel.relativeSize.y * titleLabel.transform.localScale.y;

@@ -33,13 +33,13 @@ namespace DaldeVel
             {
                 parameters = new Dictionary<string, string>();
             }
-            parameters.Add("CoinAmount", getValue(DaldeVelLoadSaveManager.Singleton.GetGold()));
+            parameters.Add("CoinAmount", getRange(DaldeVelLoadSaveManager.Singleton.GetGold()));
             parameters.Add("LastLevelUnlocked", string.Format("{0}",DaldeVelLoadSaveManager.Singleton.GetLastLevel()));
             // Writes a default of 0 the first time, so the read below always finds the key.
             if(!DaldeVelLoadSaveManager.Singleton.Contains("MaxFacebookFriendsPLaying",true))
             { DaldeVelLoadSaveManager.Singleton.SetElement<int>("MaxFacebookFriendsPLaying", 0, true); }
             // Reports "-1" without a valid session; otherwise the stored count is bucketed.
-            parameters.Add("Facebook", BHFacebook.Singleton.isSessionValid() ? getValue(DaldeVelLoadSaveManager.Singleton.GetElement<int>("MaxFacebookFriendsPLaying",true)) : "-1");
+            parameters.Add("Facebook", BHFacebook.Singleton.isSessionValid() ? getRange(DaldeVelLoadSaveManager.Singleton.GetElement<int>("MaxFacebookFriendsPLaying",true)) : "-1");
             parameters.Add("CurrentScreen", Application.loadedLevelName);
             parameters.Add("UserType", this.getSpenderType());
 
@@ -95,7 +95,7 @@ namespace DaldeVel
         /// Buckets a count into a range label. Above 1000 the ranges are a thousand wide, so 2500
         /// gives "2000-2999". Negative values fall into "1-5".
         /// </summary>
-        string getValue(int v)
+        string getRange(int v)
         {
             if (v == 0) return "0";
 

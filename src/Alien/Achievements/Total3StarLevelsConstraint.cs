@@ -19,8 +19,8 @@ namespace Alien.Achievements
 		{
 			if (data != null) {
 				if (data.ContainsKey ("3stars")) {
-					Single totalBonus = data.GetElement<Single> ("3stars");
-					return totalBonus >= this.levels;
+					Single threeStarLevels = data.GetElement<Single> ("3stars");
+					return threeStarLevels >= this.levels;
 				}
 			}
 			return false;

@@ -20,8 +20,8 @@ namespace Alien.Achievements
 		{
 			if (data != null) {
 				if (data.ContainsKey ("totalStars")) {
-					Single totalBonus = data.GetElement<Single> ("totalStars");
-					return totalBonus >= this.stars;
+					Single totalStars = data.GetElement<Single> ("totalStars");
+					return totalStars >= this.stars;
 				}
 			}
 			return false;

@@ -152,9 +152,9 @@ namespace BH02.Mission
 				}
 				else 
 				{
-					bool tmp = inside;
+					bool wasInside = inside;
 					inside = false;
-					return tmp;
+					return wasInside;
 				}
 			}
 			return false;
@@ -175,7 +175,7 @@ namespace BH02.Mission
 	{
 		private float distance;
 		private float duration;
-		private float starTime;
+		private float startTime;
 		private bool inside;
 		
 		/// <summary>
@@ -194,17 +194,17 @@ namespace BH02.Mission
 				float cdistance = data.GetElement<float>("distance");
 				// Taken before the branch so that, on leaving the zone, it still measures time
 				// since entry.
-				float time = Time.time-starTime;
+				float time = Time.time-startTime;
 				// While inside, passes once the stay has lasted at least duration seconds since
 				// entering.
 				if(cdistance <= this.distance)
 				{
 					if(!inside)
 					{
-						starTime = Time.time;
+						startTime = Time.time;
 						inside = true;
 					}
-					time = Time.time-starTime;
+					time = Time.time-startTime;
 					return time >= duration;
 				}
 				else {
@@ -224,7 +224,7 @@ namespace BH02.Mission
 		public override void Reset ()
 		{
 			inside = false;
-			starTime = Time.time;
+			startTime = Time.time;
 		}
 		
 		public override float GetProgress()
@@ -514,8 +514,8 @@ namespace BH02.Mission
 		{
 			if(data != null && data.ContainsKey("world"))
 			{
-				int sameType = data.GetElement<int>("world");
-				return world == sameType;
+				int eventWorld = data.GetElement<int>("world");
+				return world == eventWorld;
 			}
 			return false;
 		}

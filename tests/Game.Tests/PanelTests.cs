@@ -45,7 +45,7 @@ namespace Game.Tests
             p.SendMessage(button);
             EngineLoop.RunFrames(25);
             Assert.Equal(!ends, p.gameObject.activeSelf);
-            Assert.DoesNotContain(Debug.Logged, l => l.Contains("Exception"));
+            NoErrors();
         }
 
         [Fact]

@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.Equal(-400f, root.GetChild(0).localPosition.z);
             Click(root.GetChild(0), "CloseButton");
             Assert.False(M.HasPopupActived);
-            Assert.DoesNotContain(Debug.Logged, l => l.Contains("Exception") || l.Contains("no receiver"));
+            NoErrors();
         }
 
         [Fact]
